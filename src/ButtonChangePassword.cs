@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to ButtonAction, so presses do nothing.
+/// </summary>
+public class ButtonChangePassword : ButtonAction {
+	
+	
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public class ButtonStartGame : ButtonAction {
+	
+	private WebResult mWebRequest;
+	public Player TEMP_PLAYER;
+	public Popup mWrongVersion;
+	
+	public override void InputAction (ref POINTER_INFO ptr) {
+		if(ptr.evt == mEvent && ptr.targetObj == mButton)
+		{
+			PerformRequest();
+		}
+	}
+	
+	
+	/// <summary>
+	/// A missing token or challenge id stores an already-built result instead of calling the
+	/// server, so Update treats it like any other result.
+	/// </summary>
+	void PerformRequest()
+	{
+		if(string.IsNullOrEmpty(WebServiceParameters.TokenID))
+		{
+			mWebRequest = new WebResult("NoTokenID");
+			return;
+		}
+		
+		if(string.IsNullOrEmpty(WebServiceParameters.CurrentlySelectedChallengeID))
+		{
+			mWebRequest = new WebResult("NoChallengeID");
+			return;
+		}
+		mWebRequest = WebServices.StartGame(WebServiceParameters.CurrentlySelectedChallengeID);
+		SpinningFootballManager.IncreaseSpinningFootball();
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if(mWebRequest == null)
+		{
+			return;
+		}
+		if(!mWebRequest.IsDone)
+		{
+			return;
+		}
+		// The spinner is decreased even for local results that never increased it.
+		SpinningFootballManager.DecreaseSpinningFootball();
+		if(!mWebRequest.Success)
+		{
+			HandleError();
+			mWebRequest = null;
+				
+			return;
+		}
+		// The form value may come back as an integer or a floating-point number, so both are
+		// accepted.
+		if(mWebRequest.Data["Form"].GetType() == typeof(long))
+		{
+			long form = (long)mWebRequest.Data["Form"];
+			WebServiceParameters.Form = form;
+		}
+		else{
+			WebServiceParameters.Form = (double)mWebRequest.Data["Form"];
+		}
+		
+		
+		// The request is not cleared on success, so this runs every frame after completion.
+		GameplayControl.InitializeSession((string)mWebRequest.Data["SessionId"],
+											ChallengeDataHandler.GetDefaultData(),
+											TEMP_PLAYER
+											);
+	}
+	
+	void HandleError()
+	{
+		PopupManager.PolitePopup(mWrongVersion);
+	}
+}

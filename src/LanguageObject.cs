@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class LanguageObject : MonoBehaviour {
+	// Use this for initialization
+	void Awake () {
+		Transform[] trans = transform.GetComponentsInChildren<Transform>();
+		string languageID = NeoLanguageManager.GetLanguageCode();
+		for(int i=0;i<trans.Length;i++)
+		{
+			if((Object)trans[i] != (Object)transform)
+			{
+				GameObject go = trans[i].gameObject;
+				go.SetActive( go.name == languageID);
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Decides whether a sound plays once or repeats.
+/// </summary>
+public enum SoundFamily
+{
+    OneShot  = 0,
+    Loop    = 1,
+}
