@@ -333,7 +333,7 @@ public class BoostPlayerManager : MonoBehaviour {
 													// action per challenge and league, keyed by the
 													// "PartIn" pref. The flag is set before the request
 													// is made.
-													if (SelectChallengeManager.CurrentLeague > EnumLeague.BANNED) {
+													if (SelectChallengeManager.CurrentLeague > League.BANNED) {
 														if (PlayerPrefs.GetInt("PartIn" + SelectChallengeManager.CurrentlySelectedChallengeGuid + ((int)SelectChallengeManager.CurrentLeague).ToString(), 0) <= 0) {
 															PlayerPrefs.SetInt("PartIn" + SelectChallengeManager.CurrentlySelectedChallengeGuid + ((int)SelectChallengeManager.CurrentLeague).ToString(), 7);
 															OpenGraphCentral.ActOnLeague(
@@ -414,7 +414,7 @@ public class BoostPlayerManager : MonoBehaviour {
 				} else {
 					OpenGraphCentral.ActOnChallenge(OGC.Play, SelectChallengeManager.CurrentlySelectedChallengeGuid, string.Empty,
 						() => {
-							if (SelectChallengeManager.CurrentLeague > EnumLeague.BANNED) {
+							if (SelectChallengeManager.CurrentLeague > League.BANNED) {
 								if (PlayerPrefs.GetInt("PartIn" + SelectChallengeManager.CurrentlySelectedChallengeGuid + ((int)SelectChallengeManager.CurrentLeague).ToString(), 0) <= 0) {
 									PlayerPrefs.SetInt("PartIn" + SelectChallengeManager.CurrentlySelectedChallengeGuid + ((int)SelectChallengeManager.CurrentLeague).ToString(), 7);
 									OpenGraphCentral.ActOnLeague(

@@ -23,6 +23,7 @@ public class ChallengeDataTest : MonoBehaviour
         {
             string result = (mResult.Success ? "Successful" : "Failed");
             if (!mResult.Success) { result += ": " + NeoLanguageManager.Get(mResult.Error); }
+            Debug.Log("ChallengeDataTest: " + result);
 
             if (mResult.Success)
             {

@@ -236,7 +236,7 @@ public class GameLogic : MonoBehaviour
 		config.showSummary = (mShotIndex >= mSessionData.mShots.Length - 1 || ((!string.IsNullOrEmpty(mSessionID) && mShotScore <= 0)) );
 
 		if (mShotIndex < Instance.mIndicators.Length)
-			Instance.mIndicators[mShotIndex].Change(mShotScore > 0 ? ScoreSummaryManager.ShotIndicator.SUCCESS : ScoreSummaryManager.ShotIndicator.FAIL);
+			Instance.mIndicators[mShotIndex].Change(mShotScore > 0 ? ScoreSummaryManager.ShotIndicator.GOAL : ScoreSummaryManager.ShotIndicator.FAIL);
 		
 		// check if user can retry again
 		bool useRetryScreen = !string.IsNullOrEmpty(mSessionID) && mShotScore <= 0;

@@ -168,7 +168,7 @@ public class SyncedWebLanguageRequester : MonoBehaviour
 			return false;
 		// Lookups use the current language name as the key and must match the "language_team"
 		// format.
-		string langKey = NeoLanguageManager.UsedLanguage; //uses webkeyed properly
+		string langKey = NeoLanguageManager.UsedLanguage + "_" + TeamCentralControl.Team; //uses webkeyed properly
 		if (!Languages.ContainsKey(langKey))
 			return false;
 
@@ -179,7 +179,7 @@ public class SyncedWebLanguageRequester : MonoBehaviour
 	{
 		if (Instance == null)
 			return null;
-		string langKey = NeoLanguageManager.UsedLanguage; //uses webkeyed properly
+		string langKey = NeoLanguageManager.UsedLanguage + "_" + TeamCentralControl.Team; //uses webkeyed properly
 		if (!Languages.ContainsKey(langKey))
 			return null;
 

@@ -35,6 +35,7 @@ public class VeldeRiaNotifications : MonoBehaviour
 			mWantNotifications = value;
 			// A stored 1 means yes, and any other value means no.
 			PlayerPrefs.SetInt("WantsNotification", mWantNotifications==true ? 1 : 0);
+			mAndroidPopUpReady = false;
 
 			SetTag("WantsNotification", mWantNotifications == true ? 1 : 0);
 

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// The shares of one team.
+/// </summary>
+[Serializable]
+public class FeedShareArray
+{
+	public FeedShare[] mShares;
+}

@@ -1,0 +1,122 @@
+// Stand-in for the Android in-app billing plugin (GoogleIAB, GoogleIABManager events, GooglePurchase, GoogleSkuInfo).
+// Billing is supported; an inventory query lists the asked products with no purchases; a purchase answers unpaid
+// (purchaseFailedEvent) unless a test called GoogleIAB.CompleteNextPurchaseForTest(). Events fire on a later frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GoogleSkuInfo
+{
+	public string title, price, type, description, productId;
+}
+
+public class GooglePurchase
+{
+	public enum GooglePurchaseState { Purchased, Canceled, Refunded }
+
+	public string packageName, orderId, productId, developerPayload, type, purchaseToken, signature, originalJson;
+	public long purchaseTime;
+	public GooglePurchaseState purchaseState;
+}
+
+public static class GoogleIABManager
+{
+	public static event Action billingSupportedEvent;
+	public static event Action<string> billingNotSupportedEvent;
+	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+	public static event Action<string> queryInventoryFailedEvent;
+	public static event Action<string, string> purchaseCompleteAwaitingVerificationEvent;
+	public static event Action<GooglePurchase> purchaseSucceededEvent;
+	public static event Action<string> purchaseFailedEvent;
+	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+	public static event Action<string> consumePurchaseFailedEvent;
+
+	internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
+	internal static void Inventory(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
+	internal static void PurchaseSucceeded(GooglePurchase p) { purchaseSucceededEvent?.Invoke(p); }
+	internal static void PurchaseFailed(string e) { purchaseFailedEvent?.Invoke(e); }
+	internal static void ConsumeSucceeded(GooglePurchase p) { consumePurchaseSucceededEvent?.Invoke(p); }
+	internal static void ConsumeFailed(string e) { consumePurchaseFailedEvent?.Invoke(e); }
+}
+
+public static class GoogleIAB
+{
+	static bool sCompleteNext;
+	static readonly List<GooglePurchase> sOwned = new List<GooglePurchase>();
+
+	/// <summary>For tests only: the next purchaseProduct goes through as paid.</summary>
+	public static void CompleteNextPurchaseForTest() { sCompleteNext = true; }
+
+	public static void init(string publicKey) { BillingPump.Later(GoogleIABManager.BillingSupported); }
+
+	public static void setAutoVerifySignatures(bool verify) { }
+
+	public static void queryInventory(string[] skus)
+	{
+		List<GoogleSkuInfo> list = new List<GoogleSkuInfo>();
+		foreach (string s in skus)
+			list.Add(new GoogleSkuInfo { productId = s, type = "inapp", title = s, description = s, price = s });
+		List<GooglePurchase> owned = new List<GooglePurchase>(sOwned);
+		BillingPump.Later(() => GoogleIABManager.Inventory(owned, list));
+	}
+
+	public static void purchaseProduct(string sku)
+	{
+		if (!sCompleteNext)
+		{
+			BillingPump.Later(() => GoogleIABManager.PurchaseFailed("Purchase not paid: " + sku));
+			return;
+		}
+		sCompleteNext = false;
+		string order = "TEST." + Guid.NewGuid().ToString("N");
+		GooglePurchase p = new GooglePurchase { orderId = order, productId = sku, type = "inapp", purchaseToken = order,
+			purchaseState = GooglePurchase.GooglePurchaseState.Purchased, signature = "test", purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+		p.originalJson = OriginalJson(p);
+		sOwned.Add(p);
+		BillingPump.Later(() => GoogleIABManager.PurchaseSucceeded(p));
+	}
+
+	public static void consumeProduct(string sku)
+	{
+		GooglePurchase p = sOwned.Find(x => x.productId == sku);
+		if (p == null)
+		{
+			BillingPump.Later(() => GoogleIABManager.ConsumeFailed("Item not owned: " + sku));
+			return;
+		}
+		sOwned.Remove(p);
+		BillingPump.Later(() => GoogleIABManager.ConsumeSucceeded(p));
+	}
+
+	static string OriginalJson(GooglePurchase p)
+	{
+		return System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object> { { "orderId", p.orderId }, { "productId", p.productId },
+			{ "purchaseTime", p.purchaseTime }, { "purchaseState", 0 }, { "purchaseToken", p.purchaseToken } });
+	}
+}
+
+/// <summary>Hidden object that raises queued store events on the next frame.</summary>
+public class BillingPump : MonoBehaviour
+{
+	static BillingPump sPump;
+	static readonly List<Action> sQueue = new List<Action>();
+
+	internal static void Later(Action a)
+	{
+		if (sPump == null)
+		{
+			sQueue.Clear();
+			GameObject go = new GameObject("BillingPump");
+			DontDestroyOnLoad(go);
+			sPump = go.AddComponent<BillingPump>();
+		}
+		sQueue.Add(a);
+	}
+
+	void Update()
+	{
+		Action[] now = sQueue.ToArray();
+		sQueue.Clear();
+		foreach (Action a in now) a();
+	}
+}
