@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Fetches the challenge list when a challenge screen is shown and the last list is older than
-/// mUpdateInterval (or a forced update is pending), and again every mUpdateInterval while one is
-/// shown; each list goes to the shown screens through SelectChallengeManager.RefreshChallengeData.
+/// Checks when a challenge screen is shown (fetching the list unless the last one is newer than
+/// mUpdateInterval and no forced update is pending) and every mUpdateInterval while one is shown;
+/// each list goes to the shown screens through SelectChallengeManager.RefreshChallengeData.
 /// </summary>
 public class ChallengeUpdater : MonoBehaviour
 {
 	public SelectChallengeManager[] mManagers; //< the live and hall of fame screens
-	public float mUpdateInterval = 60.0f;      //< seconds before a list counts as old
+	public float mUpdateInterval = 300.0f;     //< seconds before a list counts as old
 	
 	private static bool mForceUpdate = false;
 	
@@ -55,7 +55,7 @@ public class ChallengeUpdater : MonoBehaviour
 			anyShown |= shown;
 		}
 		
-		if(anyShown && (mAge >= mUpdateInterval || mForceUpdate))
+		if(anyShown && mAge >= mUpdateInterval)
 		{
 			fetch = true;
 		}

@@ -10,6 +10,7 @@ public class LanguageSettingButton : ButtonAction
 	public GameObject mSelected;
 
 	private LanguageSettingsManager mManager;
+	private bool mIsSelected;
 
 	public void Initiate(LanguageSettingsManager manager, int index, bool selected)
 	{
@@ -26,8 +27,17 @@ public class LanguageSettingButton : ButtonAction
 		}
 	}
 
+	/// <summary>
+	/// Showing the popup activates every child, so the mark is set again on enable.
+	/// </summary>
+	void OnEnable()
+	{
+		UpdateState(mIsSelected);
+	}
+
 	public void UpdateState(bool selected)
 	{
+		mIsSelected = selected;
 		if( mSelected != null)
 		{
 			ActiveRecursively.Set(mSelected, selected);
