@@ -58,9 +58,13 @@ public static class ExampleGame
 				break;
 			case "key":
 				KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
-				Input.SetKey(key, true);
-				Host.Step(1f / 30f);
-				Input.SetKey(key, false);
+				for(int i = words.Length > 2 ? int.Parse(words[2]) : 1; i > 0; i--)
+				{
+					Input.SetKey(key, true);
+					Host.Step(1f / 30f);
+					Input.SetKey(key, false);
+					Host.Step(1f / 30f);
+				}
 				Host.Run(1f);
 				break;
 			case "net":
@@ -144,6 +148,15 @@ public static class ExampleGame
 		{
 			if(!string.IsNullOrEmpty(text.Text))
 				lines.Add("text: " + PathOf(text.transform) + " = " + text.Text.Replace("\n", " | "));
+		}
+		foreach(ArrowHandler arrows in Object.FindObjectsOfType(typeof(ArrowHandler)))
+		{
+			if(arrows.mArrow.activeInHierarchy)
+			{
+				Vector3 direction = arrows.mArrow.transform.rotation * Vector3.right;
+				int eighth = ((int)Math.Round(Math.Atan2(direction.y, direction.x) * 4 / Math.PI) + 8) % 8;
+				lines.Add("arrow: " + new[] { "right", "up-right", "up", "up-left", "left", "down-left", "down", "down-right" }[eighth]);
+			}
 		}
 		foreach(string url in Application.OpenedURLs)
 			lines.Add("opened: " + url);

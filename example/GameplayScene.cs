@@ -7,8 +7,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	public const int ShotBalls = 5; //< the most shots a session has (ChallengeDataHandler)
-
 	static void BuildGameplayScene()
 	{
 		Add<CameraController>(null, "MainCamera").gameObject.AddComponent<Camera>();
@@ -69,6 +67,8 @@ public static partial class Scenes
 
 	static class GameplayParts
 	{
+		const int ShotBalls = 5; //< the most shots a session has (ChallengeDataHandler)
+
 		public static Animation Anim(GameObject go, params AnimationClip[] clips)
 		{
 			Animation animation = go.AddComponent<Animation>();
@@ -121,12 +121,8 @@ public static partial class Scenes
 			abort.mLevel = "Menu";
 			abort.mMenuScreenOnLoad = screen;
 			abort.mPopupPos = abort.transform;
-			abort.mRequest = new ChoicePopups.ChoicePopupRequest();
-			abort.mRequest.Title = "POPUP_ABORT_TITLE";
-			abort.mRequest.Text = "POPUP_ABORT_DESC";
-			abort.mRequest.A_ButtonText = "POPUP_ABORT_BUTTON_A";
-			abort.mRequest.B_ButtonText = "POPUP_ABORT_BUTTON_B";
-			abort.mRequest.UseTags = true;
+			abort.mRequest = new ChoicePopups.ChoicePopupRequest { Title = "POPUP_ABORT_TITLE", Text = "POPUP_ABORT_DESC",
+				A_ButtonText = "POPUP_ABORT_BUTTON_A", B_ButtonText = "POPUP_ABORT_BUTTON_B", UseTags = true };
 			return abort.gameObject;
 		}
 
@@ -222,7 +218,6 @@ public static partial class Scenes
 			summary.mForwardToMainMenu = Forward(screen, "ButtonToMainMenu", "Main menu", MainMenuID);
 			ButtonShareToFacebookScoreSummary share = Button<ButtonShareToFacebookScoreSummary>(screen, "ButtonShareToFacebookScoreSummary", "Share");
 			share.mManager = summary;
-			share.mShareID = "SCO_S";
 			summary.mShareToFacebook = share.gameObject;
 			summary.mScoreAnim = Anim(screen, CountClip("ScoreAnim", 0.75f), CountClip("FailAnim", 0.25f));
 			summary.mFinishCountingButton = Call(screen, "FinishCounting", summary, "FinishCounting").gameObject;

@@ -19,7 +19,7 @@ public static class Program
 				UnityEngine.Application.systemLanguage = (UnityEngine.SystemLanguage)Enum.Parse(typeof(UnityEngine.SystemLanguage), args[i + 1], true);
 		}
 		Console.WriteLine(ExampleGame.Start(server, prefs));
-		Console.WriteLine("commands: show, tap <path> [n], type <path> <text>, wait <seconds>, swipe <x1> <y1> <x2> <y2> [seconds], key <KeyCode>, net off|on, gui <label>, quit");
+		Console.WriteLine("commands: show, tap <path> [n], type <path> <text>, wait <seconds>, swipe <x1> <y1> <x2> <y2> [seconds], key <KeyCode> [times], net off|on, gui <label>, quit");
 		string line;
 		while(!ExampleGame.HasQuit && (line = Console.ReadLine()) != null)
 		{

@@ -250,6 +250,8 @@ public class GameLogic : MonoBehaviour
 				{
 					indicators[i] = Instance.mIndicators[i].mLastIndicate;
 				}
+				// The retry screen's controller wakes when the screen first shows, so it is shown before it gets the shots and cost.
+				MenuManager.GoToMenuScreen("_08Retry");
 				RetryController.SetRetryScreen(indicators, PriceManager.Get("7a393b14fabb4b0987f6e7e8f08377a8"));
 			}
 			else
