@@ -1,7 +1,7 @@
 // Example program: the two scenes the game loads, built in code as the editor would have built them.
 // Every object and component that the jobs use is here, with the values that choose behaviour set;
 // references the editor would wire get a blank placeholder carrying the component the field names.
-// No art: placeholders stay blank. The parts are in MenuScene*.cs and GameplayScene.cs.
+// No art: placeholders stay blank. The parts are in MenuScene.cs, MenuChallenges.cs and GameplayScene.cs.
 using System;
 using UnityEngine;
 
@@ -52,13 +52,6 @@ public static partial class Scenes
 		made.AddComponent<UIButton>();
 		made.AddComponent<SpriteText>().Text = label;
 		return made.AddComponent<T>();
-	}
-
-	public static UIButton Button(GameObject parent, string name, string label)
-	{
-		GameObject made = Obj(name, parent);
-		made.AddComponent<SpriteText>().Text = label;
-		return made.AddComponent<UIButton>();
 	}
 
 	public static AnimationClip Clip(string name, float length, params string[] endEvents)

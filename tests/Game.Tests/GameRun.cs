@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,6 +33,14 @@ public static class GameRun
 
 	public static string PlayWith(string prefs, string server, params string[] commands)
 	{
+		return PlayWith(prefs, server, new string[0], commands);
+	}
+
+	/// <summary>
+	/// The same with more program arguments (e.g. "--language", "German").
+	/// </summary>
+	public static string PlayWith(string prefs, string server, string[] args, params string[] commands)
+	{
 		string example = typeof(ExampleGame).Assembly.Location;
 		ProcessStartInfo start = new ProcessStartInfo("dotnet")
 		{
@@ -41,7 +50,7 @@ public static class GameRun
 			WorkingDirectory = Path.GetDirectoryName(prefs),
 		};
 		start.ArgumentList.Add(example);
-		foreach(string arg in new[] { "--server", server, "--prefs", prefs })
+		foreach(string arg in new[] { "--server", server, "--prefs", prefs }.Concat(args))
 			start.ArgumentList.Add(arg);
 		using(Process run = Process.Start(start))
 		{

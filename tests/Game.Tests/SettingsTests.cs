@@ -1,0 +1,144 @@
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+public class SettingsTests
+{
+	[Fact]
+	public void SettingsPagesFollowTheArrowsAndTabs()
+	{
+		string output = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Right", "tap Menu/_13Settings/Tabs/Language",
+			"tap Menu/_13Settings/Left", "show");
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Account/Shown = < Account >", output);
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Shown = < Game >", output);
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Language/Shown = < Language >", output);
+		Assert.Contains("- text: Menu/_13Settings/Right = Right", output);
+		string shown = output.Substring(output.LastIndexOf("scene: Menu"));
+		Assert.Contains("text: Menu/_13Settings/Pages/Game/Shown = < Game >", shown);
+		Assert.Contains("text: Menu/_13Settings/Right = Right", shown);
+		Assert.Contains("text: Menu/_13Settings/Left = Left", shown);
+	}
+
+	[Fact]
+	public void SoundOffAndLowQualityAreKeptAcrossRestarts()
+	{
+		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
+		string first = Menu.Check(GameRun.PlayWith(prefs, server, Menu.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Game",
+			"tap Menu/_13Settings/Pages/Game/Sound", "tap Menu/_13Settings/Pages/Game/Quality"));
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Sound/Off = off", first);
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Quality/Low = low", first);
+		Assert.Contains("\"MusicEnabled\":0", File.ReadAllText(prefs));
+		string again = Menu.Check(GameRun.PlayWith(prefs, server, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Pages/Game/Sound"));
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Sound/Off = off", again);
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Quality/Low = low", again);
+		Assert.Contains("- text: Menu/_13Settings/Pages/Game/Sound/Off = off", again);
+		Assert.Contains("\"SoundMute\":0", File.ReadAllText(prefs));
+		Assert.Contains("\"MusicEnabled\":1", File.ReadAllText(prefs));
+	}
+
+	[Fact]
+	public void FirstRunOffersTheLanguageChoiceUnlessTheDeviceLanguageIsShippedAndTextsFollow()
+	{
+		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
+		string[] german = { "--language", "German" };
+		string first = Menu.Check(GameRun.PlayWith(prefs, server, german, "show", "tap Popups/LanguageChoice/French", "tap Popups/LanguageChoice/Close"));
+		Assert.Contains("text: Popups/LanguageChoice/English/Selected = (chosen)", first);
+		Assert.Contains("+ text: Popups/LanguageChoice/French/Selected = (chosen)", first);
+		Assert.Contains("+ text: Popups/Choice/B/Label = Oui", first);
+		string again = Menu.Check(GameRun.PlayWith(prefs, server, german, "show", "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Language",
+			"tap Menu/_13Settings/Pages/Language/ChooseLanguage"));
+		Assert.DoesNotContain("LanguageChoice", again.Substring(0, again.IndexOf("commands:")));
+		Assert.Contains("+ text: Popups/LanguageChoice/French/Selected = (chosen)", again);
+		string shipped = Menu.Check(GameRun.PlayWith(GameRun.NewPrefs(), server, new[] { "--language", "Spanish" }, "show"));
+		Assert.DoesNotContain("LanguageChoice", shipped);
+		Assert.Contains("text: Popups/Choice/B/Label = Sí", shipped);
+	}
+
+	[Fact]
+	public void LanguageTablesReadQuotedTextsWithCommasAndQuotes()
+	{
+		var table = CSVParser.parseLanguage("A,plain\r\nB,\"one, two \"\"three\"\"\"\n\nnokey\nC,x,y");
+		Assert.Equal(3, table.Count);
+		Assert.Equal("plain", table["A"]);
+		Assert.Equal("one, two \"three\"", table["B"]);
+		Assert.Equal("x,y", table["C"]);
+	}
+
+	[Fact]
+	public void NotificationConsentIsAskedOnceAndARefusalIsExplained()
+	{
+		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
+		string first = Menu.Check(GameRun.PlayWith(prefs, server, "show", Menu.No));
+		Assert.Contains("text: Popups/Choice/Title = Notifications", first);
+		Assert.Contains("+ text: Popups/TextScroll/Title = Notifications off", first);
+		Assert.Contains("\"WantsNotification\":0", File.ReadAllText(prefs));
+		Assert.DoesNotContain("Notifications", Menu.Check(GameRun.PlayWith(prefs, server, "show")));
+		string yes = GameRun.NewPrefs();
+		Menu.Check(GameRun.PlayWith(yes, server, Menu.Yes));
+		Assert.Contains("\"WantsNotification\":1", File.ReadAllText(yes));
+	}
+
+	[Fact]
+	public void PopupsToastsAndTheSpinnerWithAHintShowAndClose()
+	{
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		try
+		{
+			string waiting = Menu.Check(GameRun.PlayWith(GameRun.NewPrefs(), "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/", "show"));
+			Assert.Contains("popup: Popups/SpinningFootball", waiting);
+			Assert.Matches("text: Popups/SpinningFootball/Hint = [A-Z].+\\.", waiting);
+		}
+		finally
+		{
+			silent.Stop();
+		}
+		string name = Menu.NewName();
+		string output = Menu.Play(Menu.SignUp(name, name + "@example.com").Concat(new[] { "tap Popups/Toast/Dismiss", Menu.Ok,
+			"tap Popups/Share/Cancel", "tap Menu/_02MainMenu/SignUp", "show" }).ToArray());
+		Assert.Contains("- text: Popups/Toast/Message = Here are 500 tokens to get you started.", output);
+		Assert.Contains("- popup: Popups/TextSmall", output);
+		Assert.Contains("- popup: Popups/Share", output);
+		Assert.DoesNotContain("popup:", output.Substring(output.LastIndexOf("scene: Menu")));
+		string terms = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/Terms", "tap Popups/TextScroll/Close");
+		Assert.Contains("+ text: Popups/TextScroll/Scroll/TextPart(Clone)/Text = By playing you accept the rules of the game and of its challenges. | Prizes", terms);
+		Assert.Contains("- popup: Popups/TextScroll", terms);
+	}
+
+	[Fact]
+	public void TeamContentAndTheVersionLabelShow()
+	{
+		string output = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/GetTokens");
+		Assert.Contains("text: Menu/_02MainMenu/Team = Powershot Challenge: SL Alrito", output);
+		Assert.Contains("text: Menu/_02MainMenu/TeamCredits/Credits = Made with SL Alrito", output);
+		Assert.Contains("text: Menu/_02MainMenu/Version = 1.0d", output);
+		Assert.Contains("+ text: Popups/GetTokens/Team = SL Alrito", output);
+	}
+
+	[Fact]
+	public void LinksOpenTheTeamPagesAndTheBackKeyQuits()
+	{
+		string output = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/Website", "tap Menu/_02MainMenu/FacebookPage", "key Escape", "show");
+		Assert.Contains("+ opened: http://slalrito.example/powershot", output);
+		Assert.Contains("+ opened: http://www.facebook.com/slalrito", output);
+		Assert.DoesNotContain("bye", output);
+		Assert.Contains("bye", Menu.Play(Menu.Yes, "show"));
+	}
+
+	[Fact]
+	public void TheMenuKeyTogglesTheDeveloperToolsWhichLogOutAndEncrypt()
+	{
+		var (_, _, prefs) = Menu.Account();
+		string output = Menu.Check(GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "key Menu", "gui Encrypt", "gui Log Out", "wait 5",
+			"key Menu", "tap Menu/_02MainMenu/Settings"));
+		Assert.Contains("+ gui: Log Out", output);
+		Assert.Contains("+ gui: 1: (1280.0, 720.0)", output);
+		Assert.Contains("- gui: To Encrypt", output);
+		Assert.Contains("ChallengeDataTest: Successful", output);
+		Assert.Contains("\n59\n", output);
+		Assert.Contains("- gui: Log Out", output);
+		Assert.Contains("+ text: Menu/_13Settings/Pages/Account/SignedOut/GoSignIn = GoSignIn", output);
+	}
+}
