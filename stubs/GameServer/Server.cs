@@ -159,7 +159,7 @@ namespace GameServer
 				{
 					TcpClient client = mListener.AcceptTcpClient();
 					lock (mClients) mClients.Add(client);
-					Task.Run(() => Serve(client));
+					new Thread(() => Serve(client)) { IsBackground = true }.Start();
 				}
 			}
 			catch (SocketException) { }

@@ -8,7 +8,8 @@ using Xunit;
 
 /// <summary>
 /// Runs the example program, as its users start it, against one server stand-in shared by the tests:
-/// each run gets its own PlayerPrefs file (Prefs) unless a test hands one on to play a restart.
+/// each run gets its own PlayerPrefs file (Prefs) unless a test hands one on to play a restart, and no
+/// script may throw (the engine logs exceptions as errors).
 /// </summary>
 public static class GameRun
 {
@@ -61,6 +62,7 @@ public static class GameRun
 			run.StandardInput.WriteLine("quit");
 			run.StandardInput.Close();
 			Assert.True(run.WaitForExit(120000), "the example program did not quit");
+			Assert.DoesNotContain("Exception", output.Result + error.Result);
 			return output.Result + error.Result;
 		}
 	}

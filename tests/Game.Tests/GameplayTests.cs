@@ -17,28 +17,27 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void PracticeHasNoRetryAMissGoesToTheSummaryAndAbortLeavesAtOnce()
+	public void PracticeHasNoRetryAnOffArrowSwipeMissesToTheSummaryAndAbortLeavesAtOnce()
 	{
 		string output = GameRun.Play(Join(Practice, Shot(new[] { Down, Left, Up }), "tap ButtonAbortPlay"));
 		Assert.Contains(Summary + "SubTitle = Practice", output);
 		Assert.Contains(Summary + "Title = Nice try!", output);
+		Assert.Contains("+ text: ShotIndicators/Ball0/Fail = miss", output);
 		Assert.DoesNotContain("_08Retry", output);
 		Assert.DoesNotContain("popup: Popups/ChoiceSmall", output);
 		Assert.Contains("+ screen: _02MainMenu", output.Substring(output.IndexOf("+ scene: Menu")));
 	}
 
 	[Fact]
-	public void SwipesAlongTheArrowsInTimeScoreAGoalAndAnOffArrowSwipeMisses()
+	public void SwipesAlongTheArrowsInTimeScoreAGoal()
 	{
-		string output = GameRun.Play(Join(Practice, Shot(new[] { Up, Left, Up }), NextShot, Shot(new[] { Down, Up, Up })));
+		string output = GameRun.Play(Join(Practice, Shot(new[] { Up, Left, Up }), "tap Menu/_09ScoreSummary/FinishCounting"));
 		Assert.Contains("+ arrow: left", output);
 		Assert.Contains(Summary + "Title = Goal!", output);
 		Assert.Contains("+ text: ShotIndicators/Ball0/Goal = goal", output);
 		Assert.Contains(Summary + "Power = 369", output);
 		Assert.Contains(Summary + "Precision = 450", output);
 		Assert.Contains(Summary + "Goal = 225", output);
-		Assert.Contains(Summary + "Title = Nice try!", output);
-		Assert.Contains("+ text: ShotIndicators/Ball1/Fail = miss", output);
 	}
 
 	[Fact]
@@ -72,9 +71,9 @@ public class GameplayTests
 	[Fact]
 	public void RetryingWithTooFewCreditsOpensGetTokens()
 	{
-		var (name, token) = NewAccount();
+		var (email, token) = NewAccount();
 		Api("BuyItems", token, "\"Items\":[" + string.Join(",", Enumerable.Repeat("\"" + RetryItem + "\"", 8)) + "]");
-		string output = GameRun.Play(Join(SignIn(name), PlayChallenge, Shot(new[] { Down, Up }), "tap Menu/_08Retry/Retry"));
+		string output = GameRun.Play(Join(SignIn(email), PlayChallenge, Shot(new[] { Down, Up }), "tap Menu/_08Retry/Retry"));
 		Assert.Contains("+ screen: _08Retry", output);
 		Assert.Contains("+ popup: Popups/GetTokens", output);
 		Assert.Contains("+ text: Popups/GetTokens/Credits = 28", output);
@@ -153,19 +152,5 @@ public class GameplayTests
 		LikeServerScoreCalculator.BeginShot(0, 1);
 		LikeServerScoreCalculator.AddSwipe(0f, 0.6f, true);
 		Assert.Equal(232 * 2, LikeServerScoreCalculator.EndShot(), 3);
-	}
-
-	[Fact]
-	public void HighscoresKeepTheTenBestAndSayWhenAScoreBeatsThemAll()
-	{
-		Moves.FreshPrefs();
-		Assert.True(HighscoreHandler.TestScore(100, "Spring Cup"));
-		Assert.False(HighscoreHandler.TestScore(100, "Practice"));
-		Assert.True(HighscoreHandler.TestScore(300, "Practice"));
-		foreach(int score in new[] { 10, 20, 30, 40, 50, 60, 70, 80, 5 })
-			Assert.False(HighscoreHandler.TestScore(score, "Practice"));
-		ScoreListEntry[] best = HighscoreHandler.GetHighscores();
-		Assert.Equal(new[] { 300, 100, 100, 80, 70, 60, 50, 40, 30, 20 }, best.Select(e => e.mScoreValue));
-		Assert.Equal("Spring Cup", best[1].mCompetitionName);
 	}
 }

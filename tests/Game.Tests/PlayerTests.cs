@@ -6,10 +6,11 @@ public class PlayerTests
 	static readonly string[] ToPlayers = { "tap Menu/_02MainMenu/Play", "tap Menu/_03Challenges/Go" };
 
 	[Fact]
-	public void ChoosingTheReadyPlayerGoesToTheBoostsAndBuyingWithTooFewCreditsOpensGetTokens()
+	public void StartingAChallengeShowsThePlayersTheReadyOneGoesToTheBoostsAndTooFewCreditsOpenGetTokens()
 	{
 		string output = GameRun.Play(Moves.Join(Moves.SignUp(), ToPlayers, "tap Menu/_05SelectPlayer/Right", "tap Menu/_05SelectPlayer/Buy",
 			"tap Popups/GetTokens/Close", "tap Menu/_05SelectPlayer/Left", "tap Menu/_05SelectPlayer/Choose"));
+		Assert.Contains("+ text: Menu/_05SelectPlayer/List/PlayerCard(Clone)/StampReady = [ready]", output);
 		Assert.Contains("+ text: Menu/_05SelectPlayer/Buy/Cost = 2000", output);
 		Assert.Contains("+ text: Popups/GetTokens/Selection/Scroll/NeedMoney(Clone)/Text", output);
 		Assert.Contains("+ screen: _06Boost", output);
@@ -19,10 +20,10 @@ public class PlayerTests
 	[Fact]
 	public void BuyingAPlayerWithCreditsUnlocksAndChoosesIt()
 	{
-		var (name, token) = Moves.NewAccount();
+		var (email, token) = Moves.NewAccount();
 		string receipt = "{\\\"productId\\\":\\\"mediumpack\\\",\\\"orderId\\\":\\\"" + Guid.NewGuid() + "\\\"}";
 		Moves.Api("AddCredits", token, "\"SignedData\":\"" + receipt + "\",\"Signature\":\"test\"");
-		string output = GameRun.Play(Moves.Join(Moves.SignIn(name), ToPlayers, "tap Popups/Toast/Dismiss", "tap Menu/_05SelectPlayer/Right", "tap Menu/_05SelectPlayer/Buy", "wait 1", "tap Menu/_05SelectPlayer/Choose"));
+		string output = GameRun.Play(Moves.Join(Moves.SignIn(email), ToPlayers, "tap Popups/Toast/Dismiss", "tap Menu/_05SelectPlayer/Right", "tap Menu/_05SelectPlayer/Buy", "wait 1", "tap Menu/_05SelectPlayer/Choose"));
 		Assert.Contains("+ text: Popups/Toast/Message = Winger is ready to play.", output);
 		Assert.Contains("+ text: Menu/_06Boost/PlayerName = Winger", output);
 	}
@@ -30,10 +31,10 @@ public class PlayerTests
 	[Fact]
 	public void PointsThatReachTheNextPlayersPriceBuyItAtTheNextStart()
 	{
-		var (name, token) = Moves.NewAccount();
+		var (email, token) = Moves.NewAccount();
 		string session = Moves.Api("StartGame", token, "\"ChallengeId\":\"3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e\"").GetProperty("SessionId").GetString();
 		Moves.Api("SubmitScore", token, "\"SessionId\":\"" + session + "\",\"Score\":2100");
-		string output = GameRun.Play(Moves.Join(Moves.SignIn(name), ToPlayers, "wait 1", "tap Popups/Toast/Dismiss", "tap Popups/Toast/Dismiss", "tap Menu/_05SelectPlayer/Choose"));
+		string output = GameRun.Play(Moves.Join(Moves.SignIn(email), ToPlayers, "wait 1", "tap Popups/Toast/Dismiss", "tap Popups/Toast/Dismiss", "tap Menu/_05SelectPlayer/Choose"));
 		Assert.Contains("+ text: Popups/Toast/Message = Winger is ready to play.", output);
 		Assert.Contains("+ text: Menu/_05SelectPlayer/List/PlayerCard(Clone)/UnlockProgress/Points = 2100 / 10000", output);
 		Assert.Contains("+ text: Menu/_06Boost/PlayerName = Winger", output);

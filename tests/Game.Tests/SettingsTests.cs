@@ -9,7 +9,7 @@ public class SettingsTests
 	[Fact]
 	public void SettingsPagesFollowTheArrowsAndTabs()
 	{
-		string output = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Right", "tap Menu/_13Settings/Tabs/Language",
+		string output = GameRun.Play(Moves.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Right", "tap Menu/_13Settings/Tabs/Language",
 			"tap Menu/_13Settings/Left", "show");
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Account/Shown = < Account >", output);
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Shown = < Game >", output);
@@ -25,12 +25,12 @@ public class SettingsTests
 	public void SoundOffAndLowQualityAreKeptAcrossRestarts()
 	{
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
-		string first = Menu.Check(GameRun.PlayWith(prefs, server, Menu.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Game",
-			"tap Menu/_13Settings/Pages/Game/Sound", "tap Menu/_13Settings/Pages/Game/Quality"));
+		string first = GameRun.PlayWith(prefs, server, Moves.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Game",
+			"tap Menu/_13Settings/Pages/Game/Sound", "tap Menu/_13Settings/Pages/Game/Quality");
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Sound/Off = off", first);
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Quality/Low = low", first);
 		Assert.Contains("\"MusicEnabled\":0", File.ReadAllText(prefs));
-		string again = Menu.Check(GameRun.PlayWith(prefs, server, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Pages/Game/Sound"));
+		string again = GameRun.PlayWith(prefs, server, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Pages/Game/Sound");
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Sound/Off = off", again);
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Quality/Low = low", again);
 		Assert.Contains("- text: Menu/_13Settings/Pages/Game/Sound/Off = off", again);
@@ -43,15 +43,15 @@ public class SettingsTests
 	{
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
 		string[] german = { "--language", "German" };
-		string first = Menu.Check(GameRun.PlayWith(prefs, server, german, "show", "tap Popups/LanguageChoice/French", "tap Popups/LanguageChoice/Close"));
+		string first = GameRun.PlayWith(prefs, server, german, "show", "tap Popups/LanguageChoice/French", "tap Popups/LanguageChoice/Close");
 		Assert.Contains("text: Popups/LanguageChoice/English/Selected = (chosen)", first);
 		Assert.Contains("+ text: Popups/LanguageChoice/French/Selected = (chosen)", first);
 		Assert.Contains("+ text: Popups/Choice/B/Label = Oui", first);
-		string again = Menu.Check(GameRun.PlayWith(prefs, server, german, "show", "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Language",
-			"tap Menu/_13Settings/Pages/Language/ChooseLanguage"));
+		string again = GameRun.PlayWith(prefs, server, german, "show", "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Language",
+			"tap Menu/_13Settings/Pages/Language/ChooseLanguage");
 		Assert.DoesNotContain("LanguageChoice", again.Substring(0, again.IndexOf("commands:")));
 		Assert.Contains("+ text: Popups/LanguageChoice/French/Selected = (chosen)", again);
-		string shipped = Menu.Check(GameRun.PlayWith(GameRun.NewPrefs(), server, new[] { "--language", "Spanish" }, "show"));
+		string shipped = GameRun.PlayWith(GameRun.NewPrefs(), server, new[] { "--language", "Spanish" }, "show");
 		Assert.DoesNotContain("LanguageChoice", shipped);
 		Assert.Contains("text: Popups/Choice/B/Label = Sí", shipped);
 	}
@@ -70,13 +70,13 @@ public class SettingsTests
 	public void NotificationConsentIsAskedOnceAndARefusalIsExplained()
 	{
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
-		string first = Menu.Check(GameRun.PlayWith(prefs, server, "show", Menu.No));
+		string first = GameRun.PlayWith(prefs, server, "show", Moves.No);
 		Assert.Contains("text: Popups/Choice/Title = Notifications", first);
 		Assert.Contains("+ text: Popups/TextScroll/Title = Notifications off", first);
 		Assert.Contains("\"WantsNotification\":0", File.ReadAllText(prefs));
-		Assert.DoesNotContain("Notifications", Menu.Check(GameRun.PlayWith(prefs, server, "show")));
+		Assert.DoesNotContain("Notifications", GameRun.PlayWith(prefs, server, "show"));
 		string yes = GameRun.NewPrefs();
-		Menu.Check(GameRun.PlayWith(yes, server, Menu.Yes));
+		GameRun.PlayWith(yes, server, Moves.Yes);
 		Assert.Contains("\"WantsNotification\":1", File.ReadAllText(yes));
 	}
 
@@ -87,7 +87,7 @@ public class SettingsTests
 		silent.Start();
 		try
 		{
-			string waiting = Menu.Check(GameRun.PlayWith(GameRun.NewPrefs(), "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/", "show"));
+			string waiting = GameRun.PlayWith(GameRun.NewPrefs(), "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/", "show");
 			Assert.Contains("popup: Popups/SpinningFootball", waiting);
 			Assert.Matches("text: Popups/SpinningFootball/Hint = [A-Z].+\\.", waiting);
 		}
@@ -95,14 +95,13 @@ public class SettingsTests
 		{
 			silent.Stop();
 		}
-		string name = Menu.NewName();
-		string output = Menu.Play(Menu.SignUp(name, name + "@example.com").Concat(new[] { "tap Popups/Toast/Dismiss", Menu.Ok,
-			"tap Popups/Share/Cancel", "tap Menu/_02MainMenu/SignUp", "show" }).ToArray());
+		string output = GameRun.Play(Moves.Join(Moves.SignUp(), "tap Popups/Toast/Dismiss", Moves.Ok,
+			"tap Popups/Share/Cancel", "tap Menu/_02MainMenu/SignUp", "show"));
 		Assert.Contains("- text: Popups/Toast/Message = Here are 500 tokens to get you started.", output);
 		Assert.Contains("- popup: Popups/TextSmall", output);
 		Assert.Contains("- popup: Popups/Share", output);
 		Assert.DoesNotContain("popup:", output.Substring(output.LastIndexOf("scene: Menu")));
-		string terms = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/Terms", "tap Popups/TextScroll/Close");
+		string terms = GameRun.Play(Moves.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/Terms", "tap Popups/TextScroll/Close");
 		Assert.Contains("+ text: Popups/TextScroll/Scroll/TextPart(Clone)/Text = By playing you accept the rules of the game and of its challenges. | Prizes", terms);
 		Assert.Contains("- popup: Popups/TextScroll", terms);
 	}
@@ -110,7 +109,7 @@ public class SettingsTests
 	[Fact]
 	public void TeamContentAndTheVersionLabelShow()
 	{
-		string output = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/GetTokens");
+		string output = GameRun.Play(Moves.Yes, "tap Menu/_02MainMenu/GetTokens");
 		Assert.Contains("text: Menu/_02MainMenu/Team = Powershot Challenge: SL Alrito", output);
 		Assert.Contains("text: Menu/_02MainMenu/TeamCredits/Credits = Made with SL Alrito", output);
 		Assert.Contains("text: Menu/_02MainMenu/Version = 1.0d", output);
@@ -120,19 +119,19 @@ public class SettingsTests
 	[Fact]
 	public void LinksOpenTheTeamPagesAndTheBackKeyQuits()
 	{
-		string output = Menu.Play(Menu.Yes, "tap Menu/_02MainMenu/Website", "tap Menu/_02MainMenu/FacebookPage", "key Escape", "show");
+		string output = GameRun.Play(Moves.Yes, "tap Menu/_02MainMenu/Website", "tap Menu/_02MainMenu/FacebookPage", "key Escape", "show");
 		Assert.Contains("+ opened: http://slalrito.example/powershot", output);
 		Assert.Contains("+ opened: http://www.facebook.com/slalrito", output);
 		Assert.DoesNotContain("bye", output);
-		Assert.Contains("bye", Menu.Play(Menu.Yes, "show"));
+		Assert.Contains("bye", GameRun.Play(Moves.Yes, "show"));
 	}
 
 	[Fact]
 	public void TheMenuKeyTogglesTheDeveloperToolsWhichLogOutAndEncrypt()
 	{
-		var (_, _, prefs) = Menu.Account();
-		string output = Menu.Check(GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "key Menu", "gui Encrypt", "gui Log Out", "wait 5",
-			"key Menu", "tap Menu/_02MainMenu/Settings"));
+		var (_, _, prefs) = Moves.Account();
+		string output = GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "key Menu", "gui Encrypt", "gui Log Out", "wait 5",
+			"key Menu", "tap Menu/_02MainMenu/Settings");
 		Assert.Contains("+ gui: Log Out", output);
 		Assert.Contains("+ gui: 1: (1280.0, 720.0)", output);
 		Assert.Contains("- gui: To Encrypt", output);

@@ -9,11 +9,11 @@ public class ShopAndSocialTests
 	[Fact]
 	public void ProfileShowsNameTitleAndTheLocalHighscores()
 	{
-		var (name, email, _) = Menu.Account();
+		var (name, email, _) = Moves.Account();
 		string prefs = GameRun.NewPrefs();
 		File.WriteAllText(prefs, "{\"Ints\":{\"WantsNotification\":1,\"Highscore0Score\":900,\"Highscore1Score\":400},\"Floats\":{},\"Strings\":{"
 			+ "\"Highscore0Competition\":\"Spring Cup\",\"Highscore0Date\":\"2026-01-02\",\"Highscore1Competition\":\"Practice\",\"Highscore1Date\":\"2026-01-01\"}}");
-		string output = Menu.Check(GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, Menu.SignIn(email).Concat(new[] { "tap Menu/_02MainMenu/Profile" }).ToArray()));
+		string output = GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, Moves.Join(Moves.SignIn(email), "tap Menu/_02MainMenu/Profile"));
 		Assert.Contains("+ text: Menu/_10Profile/Name = " + name, output);
 		Assert.Contains("+ text: Menu/_10Profile/Title = Newcomer", output);
 		Assert.Contains("+ text: Menu/_10Profile/Scores/Score0 = 900", output);
@@ -25,13 +25,12 @@ public class ShopAndSocialTests
 	[Fact]
 	public void AHigherTitleScoreFromTheServerPromotesWithAToastAndAShare()
 	{
-		string name = Menu.NewName();
-		string token = Menu.Field(Menu.Api("CreateUser", "\"Email\":\"" + name + "@example.com\",\"Password\":\"secret1\",\"DisplayName\":\"" + name + "\""), "TokenId");
-		string session = Menu.Field(Menu.Api("StartGame", "\"TokenId\":\"" + token + "\",\"ChallengeId\":\"3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e\""), "SessionId");
+		var (email, token) = Moves.NewAccount();
+		string session = Moves.Api("StartGame", token, "\"ChallengeId\":\"3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e\"").GetProperty("SessionId").GetString();
 		// 5 supporter points a combo: 120 points reach the second title (100).
-		Menu.Api("SubmitScore", "\"TokenId\":\"" + token + "\",\"SessionId\":\"" + session + "\",\"Score\":300,\"Shots\":[{\"Combos\":24}]");
-		string output = Menu.Check(GameRun.PlayWith(GameRun.NewPrefs(), GameRun.Server.BaseUrl,
-			Menu.SignIn(name + "@example.com").Concat(new[] { "wait 1", "tap Menu/_02MainMenu/Profile" }).ToArray()));
+		Moves.Api("SubmitScore", token, "\"SessionId\":\"" + session + "\",\"Score\":300,\"Shots\":[{\"Combos\":24}]");
+		string output = GameRun.PlayWith(GameRun.NewPrefs(), GameRun.Server.BaseUrl,
+			Moves.Join(Moves.SignIn(email), "wait 1", "tap Menu/_02MainMenu/Profile"));
 		Assert.Contains("+ text: Popups/Toast/Message = You are now a Fan!", output);
 		Assert.Contains("+ popup: Popups/Share", output);
 		Assert.Contains("+ text: Menu/_10Profile/Title = Fan", output);
@@ -40,10 +39,10 @@ public class ShopAndSocialTests
 	[Fact]
 	public void GetTokensListsTheMarketItemsAndAnUnpaidPurchaseFailsWithTheStoresMessage()
 	{
-		var (_, _, prefs) = Menu.Account();
+		var (_, _, prefs) = Moves.Account();
 		string product = "Popups/GetTokens/Selection/Scroll/Product(Clone)/";
-		string output = Menu.Check(GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "tap Menu/_02MainMenu/GetTokens", "wait 1",
-			"tap " + product + "Select 2", "tap Popups/GetTokens/Confirm", "wait 1", "tap Popups/GetTokens/Close", "show"));
+		string output = GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "tap Menu/_02MainMenu/GetTokens", "wait 1",
+			"tap " + product + "Select 2", "tap Popups/GetTokens/Confirm", "wait 1", "tap Popups/GetTokens/Close", "show");
 		Assert.Contains("+ text: Popups/GetTokens/Credits = 500", output);
 		Assert.Contains("+ text: " + product + "Title = mediumpack", output);
 		Assert.Contains("+ text: " + product + "Total = 1800", output);
@@ -55,9 +54,9 @@ public class ShopAndSocialTests
 	[Fact]
 	public void ShareShowsTheDownloadedTextAndOffersARetryWithoutNetwork()
 	{
-		var (_, _, prefs) = Menu.Account();
-		string output = Menu.Check(GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "tap Menu/_02MainMenu/Profile", "tap Menu/_10Profile/Share",
-			"wait 1", "tap Popups/Share/Post", "net off", "tap Menu/_10Profile/Share", "net on", "tap Popups/ChoiceSmall/B", "wait 1"));
+		var (_, _, prefs) = Moves.Account();
+		string output = GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "tap Menu/_02MainMenu/Profile", "tap Menu/_10Profile/Share",
+			"wait 1", "tap Popups/Share/Post", "net off", "tap Menu/_10Profile/Share", "net on", "tap Popups/ChoiceSmall/B", "wait 1");
 		Assert.Contains("+ text: Popups/Share/Explanation = Share this on your Facebook wall?", output);
 		Assert.Contains("- popup: Popups/Share", output);
 		Assert.Contains("+ text: Popups/ChoiceSmall/Title = No connection", output);
@@ -68,10 +67,10 @@ public class ShopAndSocialTests
 	[Fact]
 	public void WalletPricesAndTitleRefreshFromTheServerAtStart()
 	{
-		var (_, email, prefs) = Menu.Account();
-		string token = Menu.Field(Menu.Api("SignIn", "\"Email\":\"" + email + "\",\"Password\":\"secret1\""), "TokenId");
-		Menu.Api("BuyItems", "\"TokenId\":\"" + token + "\",\"Items\":[\"5e0c3a1d9b7f4c2e8a6d4b2f1c0e9a87\"]");
-		string output = Menu.Check(GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "show"));
+		var (_, email, prefs) = Moves.Account();
+		string token = Moves.Api("SignIn", null, "\"Email\":\"" + email + "\",\"Password\":\"secret1\"").GetProperty("TokenId").GetString();
+		Moves.Api("BuyItems", token, "\"Items\":[\"5e0c3a1d9b7f4c2e8a6d4b2f1c0e9a87\"]");
+		string output = GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "show");
 		Assert.Contains("text: Menu/_02MainMenu/Credits = 250", output);
 		string stored = File.ReadAllText(prefs);
 		Assert.Contains("\"Cost_7a393b14fabb4b0987f6e7e8f08377a8\":59", stored);
@@ -82,8 +81,7 @@ public class ShopAndSocialTests
 	[Fact]
 	public void HighscoresKeepTheTenBestBestFirstAndReportOnlyANewBest()
 	{
-		PlayerPrefs.FilePath = GameRun.NewPrefs();
-		PlayerPrefs.Reload();
+		Moves.FreshPrefs();
 		Assert.True(HighscoreHandler.TestScore(500, "A"));
 		Assert.False(HighscoreHandler.TestScore(300, "B"));
 		Assert.False(HighscoreHandler.TestScore(500, "C"));
@@ -108,8 +106,7 @@ public class ShopAndSocialTests
 			AudioSource music = UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>()
 				.Single(s => s.isPlaying && s.clip != null && s.clip.name.Contains("MenuSLAlrito"));
 			Assert.Equal(1f, music.volume);
-			string name = Menu.NewName();
-			foreach(string command in Menu.SignUp(name, name + "@example.com"))
+			foreach(string command in Moves.SignUp())
 				ExampleGame.Execute(command);
 			ExampleGame.Execute("tap Popups/Share/Post");
 			ExampleGame.Execute("wait 1");
