@@ -192,9 +192,9 @@ public static partial class Scenes
 		facebookPage.isFacebookButton = true;
 		facebookPage.mURLs = new GoToInternetHow[0];
 		ButtonGoToInternet web = Btn<ButtonGoToInternet>(main, "Website");
-		web.mDefaultWebPage = "http://powershotchallenge.example/";
-		web.mURLs = new[] { new GoToInternetHow { platform = RuntimePlatform.Android, team = Team.SLALRITO, URL = "http://slalrito.example/powershot" } };
-		Text(main, "Team", "").gameObject.AddComponent<TeamText>().AddTextBefore = "Powershot Challenge: ";
+		web.mDefaultWebPage = "http://shootoutchallenge.example/";
+		web.mURLs = new[] { new GoToInternetHow { platform = RuntimePlatform.Android, team = Team.SLALRITO, URL = "http://slalrito.example/shootout" } };
+		Text(main, "Team", "").gameObject.AddComponent<TeamText>().AddTextBefore = "Shootout Challenge: ";
 		TeamCredits credits = Add<TeamCredits>(main, "TeamCredits");
 		credits.SelectedTeam = Team.SLALRITO;
 		Text(credits.gameObject, "Credits", "Made with SL Alrito");
@@ -292,11 +292,11 @@ public static partial class Scenes
 		team.CurrentAppStatus = AppStatus.TEST;
 		team.mURLTest = ServerURL;
 		team.mAPIKeyTest = "test";
-		team.mTeamData = new[] { new TeamData { TeamName = "SL Alrito", Team = Team.SLALRITO, PackageName = "com.example.powershot.slalrito",
-			ProductName = "SL Alrito Powershot", TeamDomain = "slalrito.example", URLLive = "", APIKeyLive = "", URLStaging = "", APIKeyStaging = "",
-			BackendVersion = 2, AndroidLicenseKey = "", RemoveFromIAPTitle = " (SL Alrito Powershot)", ITunesAppID = "100000001", PushwooshAppID = "",
-			PushwooshProjectID = "", FacebookDisplayName = "SL Alrito Powershot", FacebookAppID = "100000002", FacebookPageID = "slalrito",
-			FacebookAppNamespace = "powershot", Languages = new AvailableLanguage { English = true, French = true, Spanish = true } } };
+		team.mTeamData = new[] { new TeamData { TeamName = "SL Alrito", Team = Team.SLALRITO, PackageName = "com.example.shootout.slalrito",
+			ProductName = "SL Alrito Shootout", TeamDomain = "slalrito.example", URLLive = "", APIKeyLive = "", URLStaging = "", APIKeyStaging = "",
+			BackendVersion = 2, AndroidLicenseKey = "", RemoveFromIAPTitle = " (SL Alrito Shootout)", ITunesAppID = "100000001", PushwooshAppID = "",
+			PushwooshProjectID = "", FacebookDisplayName = "SL Alrito Shootout", FacebookAppID = "100000002", FacebookPageID = "slalrito",
+			FacebookAppNamespace = "shootout", Languages = new AvailableLanguage { English = true, French = true, Spanish = true } } };
 		m.AddComponent<WebRequester>();
 		m.AddComponent<Wallet>();
 		PopupManager popups = m.AddComponent<PopupManager>();

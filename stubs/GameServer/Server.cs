@@ -82,10 +82,10 @@ namespace GameServer
 		};
 		static readonly Dictionary<string, string> ShareMessages = new Dictionary<string, string>
 		{
-			{ "STARTPLAYING", "I just joined the <team name> Powershot Challenge!" },
-			{ "GENERIC", "Come and play the <team name> Powershot Challenge!" },
+			{ "STARTPLAYING", "I just joined the <team name> Shootout Challenge!" },
+			{ "GENERIC", "Come and play the <team name> Shootout Challenge!" },
 			{ "HSH_NH", "New personal highscore: <score> points!" },
-			{ "HIGHSCORE", "I set a new challenge highscore in the <team name> Powershot Challenge!" },
+			{ "HIGHSCORE", "I set a new challenge highscore in the <team name> Shootout Challenge!" },
 			{ "STH_N", "I am now a <supporter title> of <team name>!" },
 			{ "CHT_NL", "I scored <score> and made it to the <league name> of <challenge name>!" },
 			{ "CHT_W", "I won <challenge name> with <score> points and take home <short prize text>!" },
@@ -95,7 +95,7 @@ namespace GameServer
 			{ "CHA_TSF", "Top score of <score> in the final of <challenge name>!" },
 			{ "CHA_DQ", "I scored <score> in <challenge name> and play the <league name> next!" },
 			{ "PRO_T", "I am a <supporter title> of <team name>!" },
-			{ "SCO_S", "I just scored <score> points in the <team name> Powershot Challenge!" },
+			{ "SCO_S", "I just scored <score> points in the <team name> Shootout Challenge!" },
 		};
 		/// <summary>English texts for the error codes the server answers (the client shows them through its
 		/// language table).</summary>
@@ -276,8 +276,8 @@ namespace GameServer
 			return new Dictionary<string, object>
 			{
 				{ "en", new Dictionary<string, object> {
-					{ "ImagePath", BaseUrl + "images/share.png" }, { "Link", "http://powershotchallenge.example/" },
-					{ "LinkName", "<team name> Powershot Challenge" }, { "Message", ShareMessages[id] },
+					{ "ImagePath", BaseUrl + "images/share.png" }, { "Link", "http://shootoutchallenge.example/" },
+					{ "LinkName", "<team name> Shootout Challenge" }, { "Message", ShareMessages[id] },
 					{ "ShareCaption", "<team domain>" }, { "ExplanationToUser", "Share this on your Facebook wall?" } } },
 			};
 		}
@@ -654,7 +654,7 @@ namespace GameServer
 
 		static Dictionary<string, object> Entry(KeyValuePair<string, double> e)
 		{
-			return new Dictionary<string, object> { { "DisplayName", e.Key }, { "Score", e.Value }, { "App", "Powershot" } };
+			return new Dictionary<string, object> { { "DisplayName", e.Key }, { "Score", e.Value }, { "App", "Shootout" } };
 		}
 
 		static string Date(DateTime d)

@@ -27,7 +27,7 @@ public class AccountTests
 			string output = GameRun.PlayWith(GameRun.NewPrefs(), newer.BaseUrl, Moves.Yes, "wait 1", "show", "tap Popups/WrongVersion/Update");
 			Assert.Contains("popup: Popups/WrongVersion", output);
 			Assert.DoesNotContain("screen: _02MainMenu", output);
-			Assert.Contains("+ opened: https://play.google.com/store/apps/details?id=com.example.powershot.slalrito", output);
+			Assert.Contains("+ opened: https://play.google.com/store/apps/details?id=com.example.shootout.slalrito", output);
 		}
 		finally
 		{

@@ -110,7 +110,7 @@ public class SettingsTests
 	public void TeamContentAndTheVersionLabelShow()
 	{
 		string output = GameRun.Play(Moves.Yes, "tap Menu/_02MainMenu/GetTokens");
-		Assert.Contains("text: Menu/_02MainMenu/Team = Powershot Challenge: SL Alrito", output);
+		Assert.Contains("text: Menu/_02MainMenu/Team = Shootout Challenge: SL Alrito", output);
 		Assert.Contains("text: Menu/_02MainMenu/TeamCredits/Credits = Made with SL Alrito", output);
 		Assert.Contains("text: Menu/_02MainMenu/Version = 1.0d", output);
 		Assert.Contains("+ text: Popups/GetTokens/Team = SL Alrito", output);
@@ -120,7 +120,7 @@ public class SettingsTests
 	public void LinksOpenTheTeamPagesAndTheBackKeyQuits()
 	{
 		string output = GameRun.Play(Moves.Yes, "tap Menu/_02MainMenu/Website", "tap Menu/_02MainMenu/FacebookPage", "key Escape", "show");
-		Assert.Contains("+ opened: http://slalrito.example/powershot", output);
+		Assert.Contains("+ opened: http://slalrito.example/shootout", output);
 		Assert.Contains("+ opened: http://www.facebook.com/slalrito", output);
 		Assert.DoesNotContain("bye", output);
 		Assert.Contains("bye", GameRun.Play(Moves.Yes, "show"));

@@ -110,7 +110,7 @@ public class ShopAndSocialTests
 				ExampleGame.Execute(command);
 			ExampleGame.Execute("tap Popups/Share/Post");
 			ExampleGame.Execute("wait 1");
-			Assert.Contains(Facebook.Posts, p => p["message"] == "I just joined the SL Alrito Powershot Challenge!" && p["name"] == "SL Alrito Powershot Challenge");
+			Assert.Contains(Facebook.Posts, p => p["message"] == "I just joined the SL Alrito Shootout Challenge!" && p["name"] == "SL Alrito Shootout Challenge");
 			ExampleGame.Execute("tap Menu/_02MainMenu/GetTokens");
 			ExampleGame.Execute("wait 1");
 			GoogleIAB.CompleteNextPurchaseForTest();
