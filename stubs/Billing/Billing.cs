@@ -47,7 +47,7 @@ public static class GoogleIAB
 	/// <summary>For tests only: the next purchaseProduct goes through as paid.</summary>
 	public static void CompleteNextPurchaseForTest() { sCompleteNext = true; }
 
-	public static void init(string publicKey) { BillingPump.Later(GoogleIABManager.BillingSupported); }
+	public static void init(string publicKey) { Host.NextFrame(GoogleIABManager.BillingSupported); }
 
 	public static void setAutoVerifySignatures(bool verify) { }
 
@@ -57,14 +57,14 @@ public static class GoogleIAB
 		foreach (string s in skus)
 			list.Add(new GoogleSkuInfo { productId = s, type = "inapp", title = s, description = s, price = s });
 		List<GooglePurchase> owned = new List<GooglePurchase>(sOwned);
-		BillingPump.Later(() => GoogleIABManager.Inventory(owned, list));
+		Host.NextFrame(() => GoogleIABManager.Inventory(owned, list));
 	}
 
 	public static void purchaseProduct(string sku)
 	{
 		if (!sCompleteNext)
 		{
-			BillingPump.Later(() => GoogleIABManager.PurchaseFailed("Purchase not paid: " + sku));
+			Host.NextFrame(() => GoogleIABManager.PurchaseFailed("Purchase not paid: " + sku));
 			return;
 		}
 		sCompleteNext = false;
@@ -73,7 +73,7 @@ public static class GoogleIAB
 			purchaseState = GooglePurchase.GooglePurchaseState.Purchased, signature = "test", purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
 		p.originalJson = OriginalJson(p);
 		sOwned.Add(p);
-		BillingPump.Later(() => GoogleIABManager.PurchaseSucceeded(p));
+		Host.NextFrame(() => GoogleIABManager.PurchaseSucceeded(p));
 	}
 
 	public static void consumeProduct(string sku)
@@ -81,42 +81,16 @@ public static class GoogleIAB
 		GooglePurchase p = sOwned.Find(x => x.productId == sku);
 		if (p == null)
 		{
-			BillingPump.Later(() => GoogleIABManager.ConsumeFailed("Item not owned: " + sku));
+			Host.NextFrame(() => GoogleIABManager.ConsumeFailed("Item not owned: " + sku));
 			return;
 		}
 		sOwned.Remove(p);
-		BillingPump.Later(() => GoogleIABManager.ConsumeSucceeded(p));
+		Host.NextFrame(() => GoogleIABManager.ConsumeSucceeded(p));
 	}
 
 	static string OriginalJson(GooglePurchase p)
 	{
 		return System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, object> { { "orderId", p.orderId }, { "productId", p.productId },
 			{ "purchaseTime", p.purchaseTime }, { "purchaseState", 0 }, { "purchaseToken", p.purchaseToken } });
-	}
-}
-
-/// <summary>Hidden object that raises queued store events on the next frame.</summary>
-public class BillingPump : MonoBehaviour
-{
-	static BillingPump sPump;
-	static readonly List<Action> sQueue = new List<Action>();
-
-	internal static void Later(Action a)
-	{
-		if (sPump == null)
-		{
-			sQueue.Clear();
-			GameObject go = new GameObject("BillingPump");
-			DontDestroyOnLoad(go);
-			sPump = go.AddComponent<BillingPump>();
-		}
-		sQueue.Add(a);
-	}
-
-	void Update()
-	{
-		Action[] now = sQueue.ToArray();
-		sQueue.Clear();
-		foreach (Action a in now) a();
 	}
 }

@@ -60,7 +60,7 @@ public static class FacebookAndroid
 
 	public static void loginWithReadPermissions(string[] permissions)
 	{
-		FacebookPump.Later(() =>
+		Host.NextFrame(() =>
 		{
 			sToken = "fb:" + Uri.EscapeDataString(TestId) + ":" + Uri.EscapeDataString(TestEmail) + ":" + Uri.EscapeDataString(TestName);
 			sPermissions.Clear();
@@ -75,7 +75,7 @@ public static class FacebookAndroid
 
 	static void Reauthorize(string[] permissions)
 	{
-		FacebookPump.Later(() =>
+		Host.NextFrame(() =>
 		{
 			if (sToken == null) { FacebookManager.ReauthorizationFailed("No open session"); return; }
 			Add(permissions);
@@ -107,32 +107,6 @@ public class Facebook
 	{
 		Posts.Add(new Dictionary<string, string> { { "message", message }, { "link", link }, { "name", linkName }, { "picture", linkToImage }, { "caption", caption } });
 		string id = FacebookAndroid.TestId + "_" + Posts.Count;
-		FacebookPump.Later(() => completionHandler?.Invoke(null, new Dictionary<string, object> { { "id", id } }));
-	}
-}
-
-/// <summary>Hidden object that raises queued plugin events on the next frame.</summary>
-public class FacebookPump : MonoBehaviour
-{
-	static FacebookPump sPump;
-	static readonly List<Action> sQueue = new List<Action>();
-
-	internal static void Later(Action a)
-	{
-		if (sPump == null)
-		{
-			sQueue.Clear();
-			GameObject go = new GameObject("FacebookPump");
-			DontDestroyOnLoad(go);
-			sPump = go.AddComponent<FacebookPump>();
-		}
-		sQueue.Add(a);
-	}
-
-	void Update()
-	{
-		Action[] now = sQueue.ToArray();
-		sQueue.Clear();
-		foreach (Action a in now) a();
+		Host.NextFrame(() => completionHandler?.Invoke(null, new Dictionary<string, object> { { "id", id } }));
 	}
 }

@@ -32,6 +32,7 @@ namespace UnityEngine
 		static readonly List<string> sLevelNames = new List<string>();
 		static readonly List<Action> sLevelBuilders = new List<Action>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> sMethods = new Dictionary<(Type, string, int), MethodInfo>();
+		static readonly List<Action> sNextFrame = new List<Action>();
 		static string sPendingLevel;
 
 		public static int FrameCount { get; private set; }
@@ -90,6 +91,10 @@ namespace UnityEngine
 				FlushDestroys();
 		}
 
+		/// <summary>Runs the action in the next frame, before Update: how the device plugins' stand-ins answer,
+		/// as a native plugin's messages reach the scripts in a later frame.</summary>
+		public static void NextFrame(Action action) { sNextFrame.Add(action); }
+
 		/// <summary>Sends OnApplicationPause(paused) to the scripts of active objects, as when the app goes to or leaves the background.</summary>
 		public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
 
@@ -104,6 +109,19 @@ namespace UnityEngine
 				Time.deltaTime = dt;
 				Time.time += dt;
 				RunStarts();
+				Action[] due = sNextFrame.ToArray();
+				sNextFrame.Clear();
+				foreach (Action action in due)
+				{
+					try
+					{
+						action();
+					}
+					catch (Exception e)
+					{
+						Debug.LogError(e);
+					}
+				}
 				Each("Update");
 				RunInvokes();
 				RunRoutines();
@@ -173,6 +191,7 @@ namespace UnityEngine
 			sRoutines.Clear();
 			sInvokes.Clear();
 			sDestroys.Clear();
+			sNextFrame.Clear();
 			sPendingLevel = null;
 			sSuspend = 0;
 			FrameCount = 0;
