@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using Xunit;
 
 public class ChallengeTests
@@ -69,12 +68,7 @@ public class ChallengeTests
 	[Fact]
 	public void StartingAChallengeTheServerRefusesForItsVersionShowsTheWrongVersionPopup()
 	{
-		GameServer.Server newer = GameServer.Server.Start(0, 3);
-		HttpListener relay = Moves.Relay(newer, "StartGame");
-		string url = relay.Prefixes.First().Replace("*", "127.0.0.1");
-		string output = GameRun.PlayWith(GameRun.NewPrefs(), url, Moves.Join(Moves.SignUp(), "tap Menu/_02MainMenu/Play", "tap Menu/_03Challenges/Go"));
-		relay.Stop();
-		newer.Stop();
+		string output = Moves.PlayWhereANewerVersionAnswers("StartGame", Moves.Join(Moves.SignUp(), "tap Menu/_02MainMenu/Play", "tap Menu/_03Challenges/Go"));
 		Assert.Contains("+ text: Menu/_03Challenges/Go = Go", output);
 		Assert.Contains("+ popup: Popups/WrongVersion", output);
 		Assert.DoesNotContain("+ screen: _05SelectPlayer", output);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net;
 using Xunit;
 using static Moves;
 
@@ -90,11 +89,7 @@ public class GameplayTests
 		Assert.Contains("+ text: Popups/ChoiceSmall/Text = Please check your internet connection and try again.", output);
 		Assert.Contains("+ text: Popups/Toast/Title = Personal best!", output);
 
-		GameServer.Server newer = GameServer.Server.Start(0, 3);
-		HttpListener relay = Relay(newer, "SubmitScore");
-		output = GameRun.PlayWith(GameRun.NewPrefs(), relay.Prefixes.First().Replace("*", "127.0.0.1"), Join(SignUp(), GoalThenGiveUp, "tap Menu/_08Retry/GiveUp", "wait 4", "tap Popups/ChoiceSmall/A", "wait 2"));
-		relay.Stop();
-		newer.Stop();
+		output = PlayWhereANewerVersionAnswers("SubmitScore", Join(SignUp(), GoalThenGiveUp, "tap Menu/_08Retry/GiveUp", "wait 4", "tap Popups/ChoiceSmall/A", "wait 2"));
 		Assert.Contains("+ text: Popups/ChoiceSmall/Text = Your score could not be sent. Please update the game to the newest version.", output);
 		Assert.Contains("- popup: Popups/ChoiceSmall", output);
 		Assert.DoesNotContain("Personal best!", output);

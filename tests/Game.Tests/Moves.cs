@@ -93,10 +93,23 @@ public static class Moves
 	}
 
 	/// <summary>
-	/// A server address (the listener's prefix, with * for the host) that answers that call from the other server and every other
-	/// request from the shared one. It listens on any host name: the game's content requests come through it as a proxy.
+	/// Runs the program against the shared server, except that one call is answered by a server expecting another version.
 	/// </summary>
-	public static HttpListener Relay(GameServer.Server other, string call)
+	public static string PlayWhereANewerVersionAnswers(string call, params string[] commands)
+	{
+		GameServer.Server newer = GameServer.Server.Start(0, 3);
+		HttpListener relay = Relay(newer, call);
+		string output = GameRun.PlayWith(GameRun.NewPrefs(), relay.Prefixes.First().Replace("*", "127.0.0.1"), commands);
+		relay.Stop();
+		newer.Stop();
+		return output;
+	}
+
+	/// <summary>
+	/// A listener (its prefix, with * for the host) that answers that call from the other server and every other request
+	/// from the shared one. It listens on any host name: the game's content requests come through it as a proxy.
+	/// </summary>
+	static HttpListener Relay(GameServer.Server other, string call)
 	{
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
