@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -121,7 +120,8 @@ namespace GameServer
 		readonly HashSet<string> mOrders = new HashSet<string>();
 		readonly List<Challenge> mChallenges = new List<Challenge>();
 		readonly List<TcpClient> mClients = new List<TcpClient>();
-		readonly byte[] mPng = MakePng(8, 8);
+		/// <summary>The prize image: a blank 1x1 placeholder PNG.</summary>
+		readonly byte[] mPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 		TcpListener mListener;
 		long mVersion;
 
@@ -288,57 +288,6 @@ namespace GameServer
 			StringBuilder sb = new StringBuilder();
 			foreach (var e in ErrorTexts) sb.Append(e.Key).Append(",\"").Append(e.Value.Replace("\"", "\"\"")).Append("\"\n");
 			return sb.ToString();
-		}
-
-		/// <summary>A valid RGB PNG of the given size (a plain green pitch with a white line).</summary>
-		static byte[] MakePng(int width, int height)
-		{
-			MemoryStream raw = new MemoryStream();
-			for (int y = 0; y < height; y++)
-			{
-				raw.WriteByte(0);
-				for (int x = 0; x < width; x++)
-				{
-					bool line = y == height / 2;
-					raw.Write(line ? new byte[] { 255, 255, 255 } : new byte[] { 40, 160, 60 }, 0, 3);
-				}
-			}
-			MemoryStream z = new MemoryStream();
-			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) raw.WriteTo(zs);
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-			byte[] ihdr = new byte[13];
-			BigEndian(ihdr, 0, (uint)width);
-			BigEndian(ihdr, 4, (uint)height);
-			ihdr[8] = 8;
-			ihdr[9] = 2;
-			Chunk(png, "IHDR", ihdr);
-			Chunk(png, "IDAT", z.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			byte[] head = new byte[8];
-			BigEndian(head, 0, (uint)data.Length);
-			Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
-			s.Write(head, 0, 8);
-			s.Write(data, 0, data.Length);
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in head.Skip(4).Concat(data))
-			{
-				crc ^= b;
-				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-			}
-			byte[] tail = new byte[4];
-			BigEndian(tail, 0, ~crc);
-			s.Write(tail, 0, 4);
-		}
-
-		static void BigEndian(byte[] b, int at, uint v)
-		{
-			b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v;
 		}
 
 		/// <summary>Four challenges around now: a free running one, one behind the prerequisite item, one not
