@@ -117,7 +117,7 @@ public static partial class Scenes
 		/// </summary>
 		public static GameObject Abort(GameObject parent, string name, string label, string screen)
 		{
-			ButtonAbortPlay abort = Button<ButtonAbortPlay>(parent, name, label);
+			ButtonAbortPlay abort = Btn<ButtonAbortPlay>(parent, name, label);
 			abort.mLevel = "Menu";
 			abort.mMenuScreenOnLoad = screen;
 			abort.mPopupPos = abort.transform;
@@ -131,7 +131,7 @@ public static partial class Scenes
 		/// </summary>
 		public static GameObject Forward(GameObject parent, string name, string label, string screen)
 		{
-			ButtonSwitchScreen onLoad = Button<ButtonSwitchScreen>(parent, name, label);
+			ButtonSwitchScreen onLoad = Btn<ButtonSwitchScreen>(parent, name, label);
 			onLoad.mScreenID = screen;
 			onLoad.mOnNextLoad = true;
 			onLoad.gameObject.AddComponent<ButtonLoadLevel>().mLevel = "Menu";
@@ -211,12 +211,12 @@ public static partial class Scenes
 			summary.mTotalScore = Text(screen, "Total", "");
 			summary.mCancelToSelectChallenge = Abort(screen, "ButtonCancelToChallenges", "Quit", ChallengesID);
 			summary.mCancelToMainMenu = Abort(screen, "ButtonCancelToMainMenu", "Quit", MainMenuID);
-			ButtonNextShot next = Button<ButtonNextShot>(screen, "ButtonNextShot", "Next shot");
+			ButtonNextShot next = Btn<ButtonNextShot>(screen, "ButtonNextShot", "Next shot");
 			next.gameObject.AddComponent<ButtonSwitchScreen>().mShowNoMenu = true;
 			summary.mForwardToNextShot = next.gameObject;
 			summary.mForwardToSelectChallenge = Forward(screen, "ButtonToChallenges", "Challenges", ChallengesID);
 			summary.mForwardToMainMenu = Forward(screen, "ButtonToMainMenu", "Main menu", MainMenuID);
-			ButtonShareToFacebookScoreSummary share = Button<ButtonShareToFacebookScoreSummary>(screen, "ButtonShareToFacebookScoreSummary", "Share");
+			ButtonShareToFacebookScoreSummary share = Btn<ButtonShareToFacebookScoreSummary>(screen, "ButtonShareToFacebookScoreSummary", "Share");
 			share.mManager = summary;
 			summary.mShareToFacebook = share.gameObject;
 			summary.mScoreAnim = Anim(screen, CountClip("ScoreAnim", 0.75f), CountClip("FailAnim", 0.25f));

@@ -43,17 +43,6 @@ public static partial class Scenes
 		return made;
 	}
 
-	/// <summary>
-	/// A tappable control with its label, and the script that listens to it.
-	/// </summary>
-	public static T Button<T>(GameObject parent, string name, string label) where T : Component
-	{
-		GameObject made = Obj(name, parent);
-		made.AddComponent<UIButton>();
-		made.AddComponent<SpriteText>().Text = label;
-		return made.AddComponent<T>();
-	}
-
 	public static AnimationClip Clip(string name, float length, params string[] endEvents)
 	{
 		AnimationClip clip = new AnimationClip();
