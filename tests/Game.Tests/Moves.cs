@@ -79,13 +79,13 @@ public static class Moves
 		UnityEngine.PlayerPrefs.Reload();
 	}
 
-	/// <summary>One call to the shared server as the game makes it (fields: the call's JSON fields); asserts it succeeds.</summary>
-	public static JsonElement Api(string call, string token, string fields)
+	/// <summary>One call to the shared server (or the given one) as the game makes it (fields: the call's JSON fields); asserts it succeeds.</summary>
+	public static JsonElement Api(string call, string token, string fields, GameServer.Server server = null)
 	{
 		using(HttpClient http = new HttpClient(new HttpClientHandler { UseProxy = false }))
 		{
 			string body = "{\"VersionId\":2,\"TokenId\":\"" + token + "\"," + fields + "}";
-			string reply = http.PostAsync(GameRun.Server.BaseUrl + "api/" + call, new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+			string reply = http.PostAsync((server ?? GameRun.Server).BaseUrl + "api/" + call, new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
 			JsonElement result = JsonDocument.Parse(reply).RootElement;
 			Assert.Equal("Success", result.GetProperty("Result").GetString());
 			return result;
