@@ -20,10 +20,9 @@ namespace GameServer
 	{
 		class User
 		{
-			public string Email, Password, Name, Token, FacebookId, PushToken;
+			public string Email, Password, Name, Token, FacebookId;
 			public long Credits = StartCredits, Points;
 			public double TitleScore, Form = 0.4;
-			public bool Subscribed;
 			public List<string> Items = new List<string>();
 		}
 
@@ -541,8 +540,8 @@ namespace GameServer
 				}
 				case "SubscribeToNotifications":
 				case "UnsubscribeToNotifications":
-					user.PushToken = Str(r, "PushToken");
-					user.Subscribed = name == "SubscribeToNotifications";
+					// The push service is not here: the stand-in only tells whom it would send to.
+					Console.WriteLine("Push notifications " + (name == "SubscribeToNotifications" ? "on" : "off") + " for " + user.Name + " at " + Str(r, "PushToken"));
 					return Reply("Success");
 			}
 			return Reply("UnknownCall");

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -67,7 +68,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void NotificationConsentIsAskedOnceAndARefusalIsExplained()
+	public void NotificationConsentIsAskedOnceARefusalIsExplainedAndAYesSubscribesOnSignUp()
 	{
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
 		string first = GameRun.PlayWith(prefs, server, "show", Moves.No);
@@ -75,9 +76,20 @@ public class SettingsTests
 		Assert.Contains("+ text: Popups/TextScroll/Title = Notifications off", first);
 		Assert.Contains("\"WantsNotification\":0", File.ReadAllText(prefs));
 		Assert.DoesNotContain("Notifications", GameRun.PlayWith(prefs, server, "show"));
-		string yes = GameRun.NewPrefs();
-		GameRun.PlayWith(yes, server, Moves.Yes);
+		string yes = GameRun.NewPrefs(), name = Moves.NewName();
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			GameRun.PlayWith(yes, server, Moves.SignUp(name));
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
 		Assert.Contains("\"WantsNotification\":1", File.ReadAllText(yes));
+		Assert.Matches("Push notifications on for " + name + " at [0-9a-f]{32}", log.ToString());
 	}
 
 	[Fact]
