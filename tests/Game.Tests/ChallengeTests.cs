@@ -80,15 +80,15 @@ public class ChallengeTests
 		GameServer.Server server = GameServer.Server.Start(0);
 		try
 		{
-			string name = Moves.NewName(), prefs = GameRun.NewPrefs(), card = "+ text: Menu/_03Challenges/List/ChallengeCard(Clone)/";
-			string token = Moves.Api("CreateUser", null, "\"Email\":\"" + name + "@example.com\",\"Password\":\"secret1\",\"DisplayName\":\"" + name + "\"", server).GetProperty("TokenId").GetString();
+			string prefs = GameRun.NewPrefs(), card = "+ text: Menu/_03Challenges/List/ChallengeCard(Clone)/";
+			var (email, token) = Moves.NewAccount(server);
 			string[] seen = new string[3];
 			int[] scores = { 450, 1000, 2000 };
 			for(int i = 0; i < 3; i++)
 			{
 				string session = Moves.Api("StartGame", token, "\"ChallengeId\":\"3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e\"", server).GetProperty("SessionId").GetString();
 				Moves.Api("SubmitScore", token, "\"SessionId\":\"" + session + "\",\"Score\":" + scores[i], server);
-				seen[i] = GameRun.PlayWith(prefs, server.BaseUrl, Moves.Join(i == 0 ? Moves.SignIn(name + "@example.com") : new[] { Moves.Ready }, "tap Menu/_02MainMenu/Play"));
+				seen[i] = GameRun.PlayWith(prefs, server.BaseUrl, Moves.Join(i == 0 ? Moves.SignIn(email) : new[] { Moves.Ready }, "tap Menu/_02MainMenu/Play"));
 			}
 			// The bots score 1500, 1200, 900, 600 and 300 in the qualifying league, and four qualify.
 			Assert.Contains(card + "BestScore/Percentage = 75%", seen[0]);

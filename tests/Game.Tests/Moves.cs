@@ -65,11 +65,11 @@ public static class Moves
 		return (name, name + "@example.com", prefs);
 	}
 
-	/// <summary>Makes an account straight on the server; returns its e-mail (name@example.com, password secret1) and token.</summary>
-	public static (string, string) NewAccount()
+	/// <summary>Makes an account straight on the shared server (or the given one); returns its e-mail (name@example.com, password secret1) and token.</summary>
+	public static (string, string) NewAccount(GameServer.Server server = null)
 	{
 		string name = NewName();
-		return (name + "@example.com", Api("CreateUser", null, "\"Email\":\"" + name + "@example.com\",\"Password\":\"secret1\",\"DisplayName\":\"" + name + "\"").GetProperty("TokenId").GetString());
+		return (name + "@example.com", Api("CreateUser", null, "\"Email\":\"" + name + "@example.com\",\"Password\":\"secret1\",\"DisplayName\":\"" + name + "\"", server).GetProperty("TokenId").GetString());
 	}
 
 	/// <summary>In-process tests: PlayerPrefs in a new file of their own.</summary>
