@@ -80,20 +80,7 @@ public class MenuManager : MonoBehaviour
 
 	public static bool IsScreenActive(string id)
 	{
-		if( Instance == null)
-		{
-			return false;
-		}
-
-		Transform trans = Instance.transform;
-		for( int i = 0; i < trans.childCount; i++)
-		{
-			GameObject child = trans.GetChild(i).gameObject;
-			if( child.name == id)
-			{
-				return child.activeSelf;
-			}
-		}
-		return false;
+		Transform screen = Instance == null ? null : Instance.transform.Find(id);
+		return screen != null && screen.gameObject.activeSelf;
 	}
 }
