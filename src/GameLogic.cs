@@ -86,7 +86,7 @@ public class GameLogic : MonoBehaviour
 		BonusData.SetForm(WebServiceParameters.Form);
 		ComboCalculator.Reset(false);
 		
-		LikeServerScoreCalculator.BeginSession(mSessionData.mShots.Length, WebServiceParameters.Form, sessionData.mRoundNumber);
+		LikeServerScoreCalculator.BeginSession(mSessionData.mShots.Length, IsPractise ? 0 : WebServiceParameters.Form, sessionData.mRoundNumber);
 		
 		mInitializedIndicators = false;
 		

@@ -95,7 +95,8 @@ public class LikeServerScoreCalculator
 		float precision = Mathf.Clamp01(1f - angle / (MAX_ANGLE * (0.8f + 0.4f * mPrecisionStrength)));
 		float timing = inTime ? mTimingCurve.Evaluate(Mathf.Abs(time - ArrowHandler.PerfectTime)) : 0f;
 		float power = timing * (0.7f + 0.3f * mPowerStrength);
-		ResultRating rating = (ResultRating)Mathf.RoundToInt((precision + timing) * 4f);
+		// A swipe off its arrow misses the shot, so it rates as a miss whatever its timing.
+		ResultRating rating = precision > 0f ? (ResultRating)Mathf.RoundToInt((precision + timing) * 4f) : ResultRating.Oops;
 		ComboCalculator.AddSwipe(rating);
 		
 		int swipe = mShot.mSwipes++;

@@ -122,6 +122,7 @@ public class GameplayTests
 		LikeServerScoreCalculator.AddSwipe(90f, 0.6f, true);
 		LikeServerScoreCalculator.AddSwipe(0f, 0.6f, true);
 		Assert.Equal(0, LikeServerScoreCalculator.EndShot());
+		Assert.Equal(ResultRating.Oops, LikeServerScoreCalculator.GetResult().mShots[1].mRatings[0]);
 		LikeServerScoreCalculator.BeginShot(2, 2);
 		LikeServerScoreCalculator.AddSwipe(0f, 0.3f, false);
 		LikeServerScoreCalculator.AddSwipe(0f, 0.3f, false);
@@ -131,6 +132,12 @@ public class GameplayTests
 		Assert.Equal(46.4, LikeServerScoreCalculator.GetFormBonus(), 3);
 		Assert.Equal(new[] { 464.0, 0, 0 }, LikeServerScoreCalculator.GetShotScores().Select(v => System.Math.Round(v, 3)));
 		Assert.Equal(5, LikeServerScoreCalculator.GetGainedSupporterPoints());
+		// A practice after a challenge: the form the challenge left adds no bonus.
+		WebServiceParameters.Form = 0.5;
+		GameLogic.Initialize(string.Empty, ChallengeDataHandler.GetDefaultData(), PlayerManager.CurrentPlayer);
+		LikeServerScoreCalculator.BeginShot(0, 1);
+		LikeServerScoreCalculator.AddSwipe(0f, 0.6f, true);
+		Assert.Equal(LikeServerScoreCalculator.EndShot(), LikeServerScoreCalculator.EndSession());
 	}
 
 	[Fact]
