@@ -42,7 +42,7 @@ public class NeoLanguageManager
 		}
 	}
 
-	private static int mLastHint = 0;
+	private static int mLastHint = -1;
 
 	/// <summary>
 	/// Finds how many consecutive HINT_n keys exist: halves from 32 until a key is found, then
@@ -85,10 +85,11 @@ public class NeoLanguageManager
 	public static string GetRandomHint()
 	{
 		int n = GetNumOfHints();
-		int r = 0;
+		int r = n > 1 ? mLastHint : 0;
 
-		// Rerolls until the pick differs from the last hint, so the same hint never shows twice in
-		// a row; with one or no hints HINT_0 is returned.
+		// Starts from the last hint and rerolls until the pick differs from it, so each pick is
+		// random and the same hint never shows twice in a row; with one or no hints HINT_0 is
+		// returned.
 		if( n > 1)
 		{
 			while( mLastHint == r)
