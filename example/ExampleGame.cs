@@ -127,8 +127,8 @@ public static class ExampleGame
 	}
 
 	/// <summary>
-	/// What a player sees: the active menu screens, the open popups, the visible texts and the OnGUI
-	/// labels.
+	/// What a player sees: the active menu screens, the open popups, the visible texts, the images shown,
+	/// the URLs opened, the Facebook posts made and the OnGUI labels.
 	/// </summary>
 	public static List<string> Snapshot()
 	{
@@ -158,8 +158,15 @@ public static class ExampleGame
 				lines.Add("arrow: " + new[] { "right", "up-right", "up", "up-left", "left", "down-left", "down", "down-right" }[eighth]);
 			}
 		}
+		foreach(Renderer shown in Object.FindObjectsOfType(typeof(Renderer)))
+		{
+			if(shown.enabled && shown.material.mainTexture != null)
+				lines.Add("image: " + PathOf(shown.transform) + " = " + shown.material.mainTexture.name);
+		}
 		foreach(string url in Application.OpenedURLs)
 			lines.Add("opened: " + url);
+		foreach(Dictionary<string, string> post in Facebook.Posts)
+			lines.Add("posted: " + post["message"] + " | " + post["name"] + " " + post["link"]);
 		foreach(string label in GUI.LastLabels)
 			lines.Add("gui: " + label);
 		lines.Sort(StringComparer.Ordinal);

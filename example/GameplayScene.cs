@@ -1,8 +1,9 @@
 // Example program: the Gameplay scene as the editor would have built it: the cameras, GameLogic with its
-// cartoons, the initiation animation (its event reaches GameLogic.StartSetNow through StartSetProxy), the
-// tutorial, the shot indicator balls and the music; the arrows, power bar, ball, pitch, kicker, swipe and
-// timing feedback; the abort button; and the Menu with the retry (_08Retry) and score summary
-// (_09ScoreSummary) screens; the popups as in the Menu scene. The persistent managers come from the Menu scene.
+// cartoons (each starts its sound through SFXArray), the initiation animation (its event reaches
+// GameLogic.StartSetNow through StartSetProxy), the tutorial, the shot indicator balls and the music; the
+// arrows, power bar, ball, pitch, kicker, swipe and timing feedback; the abort button; and the Menu with the
+// retry (_08Retry) and score summary (_09ScoreSummary) screens; the popups as in the Menu scene. The
+// persistent managers come from the Menu scene.
 using UnityEngine;
 
 public static partial class Scenes
@@ -15,7 +16,9 @@ public static partial class Scenes
 		logic.mFailCartoon = "FailCartoon";
 		logic.mGUICam = Add<Camera>(null, "GUICamera");
 		logic.mCartoonPlayer = Add<CartoonPlayer>(null, "CartoonPlayer");
-		logic.mCartoonPlayer.mAnimation = GameplayParts.Anim(logic.mCartoonPlayer.gameObject, Clip(logic.mStartCartoon, 1.5f), Clip(logic.mGoalCartoon, 2f), Clip(logic.mFailCartoon, 2f));
+		logic.mCartoonPlayer.mAnimation = GameplayParts.Anim(logic.mCartoonPlayer.gameObject, GameplayParts.Sounding(Clip(logic.mStartCartoon, 1.5f), "Whistle"),
+			GameplayParts.Sounding(Clip(logic.mGoalCartoon, 2f), "Goal"), GameplayParts.Sounding(Clip(logic.mFailCartoon, 2f), "Miss"));
+		logic.mCartoonPlayer.gameObject.AddComponent<SFXArray>().mSFXs = System.Array.ConvertAll(SoundNames, n => Sfx(logic.mCartoonPlayer.gameObject, n));
 		GameObject initiation = Obj("Initiation", null);
 		initiation.AddComponent<StartSetProxy>();
 		logic.mInitiation = GameplayParts.Anim(initiation, Clip(logic.mInitiationAnimName, 1f, "StartSetNow"));
@@ -76,6 +79,15 @@ public static partial class Scenes
 			foreach(AnimationClip clip in clips)
 				animation.AddClip(clip, clip.name);
 			return animation;
+		}
+
+		/// <summary>
+		/// The clip, with an event at its start that has SFXArray play that sound (its index in SoundNames).
+		/// </summary>
+		public static AnimationClip Sounding(AnimationClip clip, string sound)
+		{
+			clip.AddEvent(new AnimationEvent { time = 0f, functionName = "PlaySFX", intParameter = System.Array.IndexOf(SoundNames, sound) });
+			return clip;
 		}
 
 		public static AnimationCurve Pulse()

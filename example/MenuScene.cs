@@ -70,9 +70,14 @@ public static partial class Scenes
 		return made;
 	}
 
+	/// <summary>
+	/// A screen-switching button; its tap also invokes a click sound's ButtonClick.
+	/// </summary>
 	public static ButtonSwitchScreen Go(GameObject parent, string name, string id, bool checkOnline = false)
 	{
 		ButtonSwitchScreen made = Btn<ButtonSwitchScreen>(parent, name);
+		made.GetComponent<BTButton>().scriptWithMethodToInvoke = Sfx(made.gameObject, "Click");
+		made.GetComponent<BTButton>().methodToInvoke = "ButtonClick";
 		made.mScreenID = id;
 		made.mCheckOnline = checkOnline;
 		made.mOfflineScreenID = "_01Splash";
@@ -163,6 +168,7 @@ public static partial class Scenes
 		splashManager.mMainMenuID = MainMenuID;
 		splashManager.mNoInternetRequest = new ChoicePopups.ChoicePopupRequest { Title = "POPUP_NO_INTERNET_TITLE", Text = "POPUP_NO_INTERNET_DESC", A_ButtonText = "POPUP_NO_INTERNET_BUTTON_A", B_ButtonText = "POPUP_NO_INTERNET_BUTTON_B", UseTags = true, Error = true };
 		splashManager.mNoServerRequest = new ChoicePopups.ChoicePopupRequest { Title = "POPUP_NO_SERVER_TITLE", Text = "POPUP_NO_SERVER_DESC", A_ButtonText = "POPUP_NO_SERVER_BUTTON_A", B_ButtonText = "POPUP_NO_SERVER_BUTTON_B", UseTags = true, Error = true };
+		Btn<ButtonGoOffline>(splash, "GoOffline", "Go offline");
 		Rotator ball = Add<Rotator>(splash, "Ball");
 		ball.mRotationAxis = Vector3.forward;
 		ball.mRotationSpeed = 180f;
@@ -311,8 +317,6 @@ public static partial class Scenes
 		sound.mRepeatPitchSources = sources.Skip(3).ToArray();
 		Add<SoundBank>(m, "SoundBank").mSounds = SoundNames.Select(n => new Sound { Name = n, mAudioClips = new[] { new AudioClip(0.5f, n) },
 			mFamily = n == "Crowd" ? SoundFamily.Loop : SoundFamily.OneShot, mCategory = SoundCategory.GUI_Event }).ToArray();
-		GameObject sfx = Obj("SFX", m);
-		sfx.AddComponent<SFXArray>().mSFXs = SoundNames.Select(n => Sfx(sfx, n)).ToArray();
 		EliasMusicManager music = m.AddComponent<EliasMusicManager>();
 		music.mAudioSourcePool = Add<LolPool>(m, "MusicPool");
 		music.mAudioSourcePool.defaultAmount = 3;
@@ -360,8 +364,9 @@ public static partial class Scenes
 		shine.mAnim = toast.GetComponent<Animation>();
 		shine.mClip = Clip("Toast_shine", 0.5f);
 		shine.mAnim.AddClip(shine.mClip, shine.mClip.name);
-		foreach(string method in new[] { "PlayAnimClip", "Play" })
-			toasts.mToast.mActivateAnimation.AddEvent(new AnimationEvent { time = 0.25f, functionName = method });
+		// The particles start before the shine, which stops the show clip and so its later events.
+		toasts.mToast.mActivateAnimation.AddEvent(new AnimationEvent { time = 0.2f, functionName = "Play" });
+		toasts.mToast.mActivateAnimation.AddEvent(new AnimationEvent { time = 0.25f, functionName = "PlayAnimClip" });
 
 		ChoicePopups choices = PopupRoot.AddComponent<ChoicePopups>();
 		SpriteText[] parts = new SpriteText[8];

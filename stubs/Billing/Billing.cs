@@ -1,5 +1,6 @@
 // Stand-in for the Android in-app billing plugin (GoogleIAB, GoogleIABManager events, GooglePurchase, GoogleSkuInfo).
-// Billing is supported; an inventory query lists the asked products with no purchases; a purchase answers unpaid
+// Billing is supported; an inventory query lists those of the asked products that the store's own listing sells,
+// with their titles, descriptions and prices, and no purchases; a purchase answers unpaid
 // (purchaseFailedEvent) unless a test called GoogleIAB.CompleteNextPurchaseForTest(). Events fire on a later frame.
 using System;
 using System.Collections.Generic;
@@ -51,11 +52,23 @@ public static class GoogleIAB
 
 	public static void setAutoVerifySignatures(bool verify) { }
 
+	/// <summary>The store's listing of the products it sells: title, description and price.</summary>
+	static readonly Dictionary<string, (string, string, string)> sListing = new Dictionary<string, (string, string, string)>
+	{
+		{ "littlehelperpack", ("Little helper pack", "A few tokens to help you on your way.", "$0.99") },
+		{ "welcomepack", ("Welcome pack", "A big bag of tokens for new players, once only.", "$0.99") },
+		{ "smallpack", ("Small pack", "A small bag of tokens.", "$1.99") },
+		{ "mediumpack", ("Medium pack", "A medium bag of tokens.", "$4.99") },
+		{ "largepack", ("Large pack", "A large bag of tokens.", "$9.99") },
+		{ "megapack", ("Mega pack", "The biggest bag of tokens.", "$19.99") },
+	};
+
 	public static void queryInventory(string[] skus)
 	{
 		List<GoogleSkuInfo> list = new List<GoogleSkuInfo>();
 		foreach (string s in skus)
-			list.Add(new GoogleSkuInfo { productId = s, type = "inapp", title = s, description = s, price = s });
+			if (sListing.TryGetValue(s, out var listed))
+				list.Add(new GoogleSkuInfo { productId = s, type = "inapp", title = listed.Item1, description = listed.Item2, price = listed.Item3 });
 		List<GooglePurchase> owned = new List<GooglePurchase>(sOwned);
 		Host.NextFrame(() => GoogleIABManager.Inventory(owned, list));
 	}

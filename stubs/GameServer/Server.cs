@@ -2,13 +2,19 @@
 // challenges, prices and market items in memory and answers POST <any prefix>/api/<CallName> with JSON
 // {"Result":"Success", ...} or {"Result":"<error>"}. It also serves the share texts, the translation files
 // and a prize image, and acts as a plain HTTP proxy: absolute-form requests (GET http://host/path) are
-// answered by their path; CONNECT is refused.
+// answered by their path. A CONNECT tunnel (an https address asked through the proxy) is answered in TLS with
+// a self-signed certificate made at start; in it the server stands in for the Facebook Graph API's Open Graph
+// endpoint: POST /me/<namespace>:<action>?<object type>=<object url>&access_token=... is printed and answered
+// {"id": ...}.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -95,21 +101,55 @@ namespace GameServer
 			{ "PRO_T", "I am a <supporter title> of <team name>!" },
 			{ "SCO_S", "I just scored <score> points in the <team name> Shootout Challenge!" },
 		};
-		/// <summary>English texts for the error codes the server answers (the client shows them through its
-		/// language table).</summary>
-		static readonly Dictionary<string, string> ErrorTexts = new Dictionary<string, string>
+		/// <summary>The web translations of the team's languages: texts for the error codes the server answers (the client
+		/// shows them through its language table).</summary>
+		static readonly Dictionary<string, Dictionary<string, string>> ErrorTexts = new Dictionary<string, Dictionary<string, string>>
 		{
-			{ "IncorrectVersionId", "Please update the game to the newest version." },
-			{ "IncorrectCredentials", "Wrong e-mail or password." }, { "UserExists", "That e-mail already has an account." },
-			{ "HERPADERNAME", "That display name is taken." }, { "EmailAddressInUse", "That e-mail is in use." },
-			{ "IncorrectPassword", "Wrong password." }, { "InvalidTokenId", "Please sign in again." },
-			{ "EmailExists", "An account with that e-mail exists." }, { "FbAccountInUse", "That Facebook account is in use." },
-			{ "NotEnoughCredits", "You do not have enough credits." }, { "NotEnoughPoints", "You do not have enough points." },
-			{ "InvalidItem", "That item is not for sale." }, { "InvalidChallengeId", "That challenge does not exist." },
-			{ "ChallengeNotActive", "That challenge is not running." }, { "PrerequisitesNotMet", "Unlock the challenge first." },
-			{ "InvalidSessionId", "That game session has ended." }, { "EmailNotFound", "No account uses that e-mail." },
-			{ "InvalidFacebookToken", "Facebook did not accept the sign-in." }, { "InvalidReceipt", "The purchase could not be verified." },
-			{ "OrderAlreadyUsed", "That purchase was already delivered." }, { "InvalidRequest", "The request was not understood." },
+			{ "English", new Dictionary<string, string>
+			{
+				{ "IncorrectVersionId", "Please update the game to the newest version." },
+				{ "IncorrectCredentials", "Wrong e-mail or password." }, { "UserExists", "That e-mail already has an account." },
+				{ "HERPADERNAME", "That display name is taken." }, { "EmailAddressInUse", "That e-mail is in use." },
+				{ "IncorrectPassword", "Wrong password." }, { "InvalidTokenId", "Please sign in again." },
+				{ "EmailExists", "An account with that e-mail exists." }, { "FbAccountInUse", "That Facebook account is in use." },
+				{ "NotEnoughCredits", "You do not have enough credits." }, { "NotEnoughPoints", "You do not have enough points." },
+				{ "InvalidItem", "That item is not for sale." }, { "InvalidChallengeId", "That challenge does not exist." },
+				{ "ChallengeNotActive", "That challenge is not running." }, { "PrerequisitesNotMet", "Unlock the challenge first." },
+				{ "InvalidSessionId", "That game session has ended." }, { "EmailNotFound", "No account uses that e-mail." },
+				{ "InvalidFacebookToken", "Facebook did not accept the sign-in." },
+				{ "InvalidReceipt", "The purchase could not be verified." }, { "OrderAlreadyUsed", "That purchase was already delivered." },
+				{ "InvalidRequest", "The request was not understood." },
+			} },
+			{ "French", new Dictionary<string, string>
+			{
+				{ "IncorrectVersionId", "Veuillez mettre à jour le jeu vers la dernière version." },
+				{ "IncorrectCredentials", "E-mail ou mot de passe incorrect." }, { "UserExists", "Cet e-mail a déjà un compte." },
+				{ "HERPADERNAME", "Ce pseudo est déjà pris." }, { "EmailAddressInUse", "Cet e-mail est déjà utilisé." },
+				{ "IncorrectPassword", "Mot de passe incorrect." }, { "InvalidTokenId", "Veuillez vous reconnecter." },
+				{ "EmailExists", "Un compte existe déjà avec cet e-mail." }, { "FbAccountInUse", "Ce compte Facebook est déjà utilisé." },
+				{ "NotEnoughCredits", "Vous n'avez pas assez de crédits." }, { "NotEnoughPoints", "Vous n'avez pas assez de points." },
+				{ "InvalidItem", "Cet article n'est pas en vente." }, { "InvalidChallengeId", "Ce défi n'existe pas." },
+				{ "ChallengeNotActive", "Ce défi n'est pas en cours." }, { "PrerequisitesNotMet", "Débloquez d'abord le défi." },
+				{ "InvalidSessionId", "Cette session de jeu est terminée." }, { "EmailNotFound", "Aucun compte n'utilise cet e-mail." },
+				{ "InvalidFacebookToken", "Facebook n'a pas accepté la connexion." },
+				{ "InvalidReceipt", "L'achat n'a pas pu être vérifié." }, { "OrderAlreadyUsed", "Cet achat a déjà été livré." },
+				{ "InvalidRequest", "La requête n'a pas été comprise." },
+			} },
+			{ "Spanish", new Dictionary<string, string>
+			{
+				{ "IncorrectVersionId", "Actualiza el juego a la última versión." },
+				{ "IncorrectCredentials", "Correo o contraseña incorrectos." }, { "UserExists", "Este correo ya tiene una cuenta." },
+				{ "HERPADERNAME", "Ese nombre ya está en uso." }, { "EmailAddressInUse", "Ese correo ya está en uso." },
+				{ "IncorrectPassword", "Contraseña incorrecta." }, { "InvalidTokenId", "Vuelve a iniciar sesión." },
+				{ "EmailExists", "Ya existe una cuenta con ese correo." }, { "FbAccountInUse", "Esa cuenta de Facebook ya está en uso." },
+				{ "NotEnoughCredits", "No tienes suficientes créditos." }, { "NotEnoughPoints", "No tienes suficientes puntos." },
+				{ "InvalidItem", "Ese artículo no está a la venta." }, { "InvalidChallengeId", "Ese desafío no existe." },
+				{ "ChallengeNotActive", "Ese desafío no está en curso." }, { "PrerequisitesNotMet", "Primero desbloquea el desafío." },
+				{ "InvalidSessionId", "Esa sesión de juego ha terminado." }, { "EmailNotFound", "Ninguna cuenta usa ese correo." },
+				{ "InvalidFacebookToken", "Facebook no ha aceptado el inicio de sesión." },
+				{ "InvalidReceipt", "No se ha podido verificar la compra." }, { "OrderAlreadyUsed", "Esa compra ya se ha entregado." },
+				{ "InvalidRequest", "No se ha entendido la solicitud." },
+			} },
 		};
 
 		static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -122,6 +162,7 @@ namespace GameServer
 		/// <summary>The prize image: a blank 1x1 placeholder PNG.</summary>
 		readonly byte[] mPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
 		TcpListener mListener;
+		X509Certificate2 mCertificate;
 		long mVersion;
 
 		public int Port { get; private set; }
@@ -131,6 +172,12 @@ namespace GameServer
 		public static Server Start(int port, long version = 2)
 		{
 			Server server = new Server { mVersion = version };
+			using (ECDsa key = ECDsa.Create(ECCurve.NamedCurves.nistP256))
+			{
+				CertificateRequest request = new CertificateRequest("CN=graph.facebook.com", key, HashAlgorithmName.SHA256);
+				using (X509Certificate2 made = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1)))
+					server.mCertificate = X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pfx), null);
+			}
 			server.mListener = new TcpListener(IPAddress.Loopback, port);
 			server.mListener.Start();
 			server.Port = ((IPEndPoint)server.mListener.LocalEndpoint).Port;
@@ -170,7 +217,7 @@ namespace GameServer
 		{
 			try
 			{
-				NetworkStream s = client.GetStream();
+				Stream s = client.GetStream();
 				byte[] buf = new byte[16384];
 				int have = 0;
 				while (true)
@@ -209,6 +256,14 @@ namespace GameServer
 					Buffer.BlockCopy(buf, total, buf, 0, have - total);
 					have -= total;
 
+					if (first[0] == "CONNECT")
+					{
+						Write(s, "HTTP/1.1 200 Connection established\r\n\r\n");
+						SslStream tls = new SslStream(s);
+						tls.AuthenticateAsServer(mCertificate);
+						s = tls;
+						continue;
+					}
 					var (status, type, data) = Handle(first[0], first[1], body);
 					Write(s, "HTTP/1.1 " + status + (status == 200 ? " OK" : status == 403 ? " Forbidden" : " Not Found")
 						+ "\r\nContent-Type: " + type + "\r\nContent-Length: " + data.Length
@@ -220,6 +275,7 @@ namespace GameServer
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
 			catch (InvalidOperationException) { }
+			catch (System.Security.Authentication.AuthenticationException) { }
 			finally
 			{
 				lock (mClients) mClients.Remove(client);
@@ -244,7 +300,6 @@ namespace GameServer
 		(int, string, byte[]) Handle(string method, string target, string body)
 		{
 			const string Text = "text/plain; charset=utf-8";
-			if (method == "CONNECT") return (403, Text, Encoding.UTF8.GetBytes("CONNECT is not supported"));
 			string path = target.StartsWith("http://") || target.StartsWith("https://") ? new Uri(target).AbsolutePath : target.Split('?')[0];
 			path = Uri.UnescapeDataString(path);
 			string[] parts = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
@@ -256,11 +311,13 @@ namespace GameServer
 				lock (mLock) reply = Call(last, body);
 				return (200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(reply, Json));
 			}
+			if (method == "POST" && parts.Length == 2 && parts[0] == "me" && parts[1].Contains(':'))
+				return (200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(OpenGraphAction(parts[1], target), Json));
 			if (method == "GET" && last.EndsWith(".png")) return (200, "image/png", mPng);
-			if (method == "GET" && last == "version.txt" && parts.Length >= 2 && parts[parts.Length - 2] == "English")
+			if (method == "GET" && last == "version.txt" && parts.Length >= 2 && ErrorTexts.ContainsKey(parts[parts.Length - 2]))
 				return (200, Text, Encoding.UTF8.GetBytes("1"));
-			if (method == "GET" && last == "language.txt" && parts.Length >= 2 && parts[parts.Length - 2] == "English")
-				return (200, Text, Encoding.UTF8.GetBytes(LanguageFile()));
+			if (method == "GET" && last == "language.txt" && parts.Length >= 2 && ErrorTexts.ContainsKey(parts[parts.Length - 2]))
+				return (200, Text, Encoding.UTF8.GetBytes(LanguageFile(parts[parts.Length - 2])));
 			string shareId = Path.GetFileNameWithoutExtension(last);
 			if (method == "GET" && ShareMessages.ContainsKey(shareId))
 				return (200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(ShareText(shareId), Json));
@@ -269,6 +326,15 @@ namespace GameServer
 		#endregion
 
 		#region Content
+		/// <summary>One Open Graph action (namespace:action) on its object, the first query field: printed, and given an id.</summary>
+		static Dictionary<string, object> OpenGraphAction(string action, string target)
+		{
+			string[] query = target.Contains('?') ? target.Substring(target.IndexOf('?') + 1).Split('&') : new string[0];
+			string[] posted = query.Length > 0 ? query[0].Split('=', 2) : new[] { "", "" };
+			Console.WriteLine("Open Graph action " + action + " on " + posted[0] + " " + Uri.UnescapeDataString(posted.Length > 1 ? posted[1] : ""));
+			return new Dictionary<string, object> { { "id", Guid.NewGuid().ToString("N") } };
+		}
+
 		/// <summary>The share text of one feed share: the fields SocialManager reads, keyed by language code.</summary>
 		Dictionary<string, object> ShareText(string id)
 		{
@@ -281,11 +347,11 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The English web translations (as CSVParser reads them): texts for the server's error codes, KEY,"text" a line.</summary>
-		static string LanguageFile()
+		/// <summary>One language's web translations (as CSVParser reads them): texts for the server's error codes, KEY,"text" a line.</summary>
+		static string LanguageFile(string language)
 		{
 			StringBuilder sb = new StringBuilder();
-			foreach (var e in ErrorTexts) sb.Append(e.Key).Append(",\"").Append(e.Value.Replace("\"", "\"\"")).Append("\"\n");
+			foreach (var e in ErrorTexts[language]) sb.Append(e.Key).Append(",\"").Append(e.Value.Replace("\"", "\"\"")).Append("\"\n");
 			return sb.ToString();
 		}
 

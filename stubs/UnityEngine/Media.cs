@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's media components and assets: sound, renderers, materials, textures, camera,
-// colliders and particles, kept as plain state (nothing is drawn or heard).
+// colliders and particles, kept as plain state (nothing is drawn or heard; the log tells each sound and particle
+// effect that starts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +63,8 @@ namespace UnityEngine
 		public void Play()
 		{
 			mPlayEnd = clip == null ? float.NegativeInfinity : Time.time + Duration(clip, pitch);
+			if (clip != null)
+				Debug.Log("Audio plays " + clip.name);
 		}
 
 		public void Stop()
@@ -72,8 +75,10 @@ namespace UnityEngine
 		/// <summary>Plays the clip over whatever else plays, without changing the source's clip.</summary>
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
-			if (clip != null)
-				mOneShotEnd = Math.Max(mOneShotEnd, Time.time + Duration(clip, pitch));
+			if (clip == null)
+				return;
+			mOneShotEnd = Math.Max(mOneShotEnd, Time.time + Duration(clip, pitch));
+			Debug.Log("Audio plays " + clip.name);
 		}
 	}
 
@@ -227,7 +232,12 @@ namespace UnityEngine
 		/// <summary>Particles emitted by Emit so far (nothing simulates them).</summary>
 		public int particleCount { get; private set; }
 
-		public void Play() => isPlaying = true;
+		public void Play()
+		{
+			isPlaying = true;
+			Debug.Log("Particles play at " + name);
+		}
+
 		public void Stop() => isPlaying = false;
 		public void Emit(int count) => particleCount += count;
 	}

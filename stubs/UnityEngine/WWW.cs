@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's WWW download and WWWForm: real HTTP through one HttpClient (which follows the
-// http_proxy environment variable), run on a task; isDone flips when the answer is in.
+// http_proxy and https_proxy environment variables and accepts any server certificate, so the stand-ins' own
+// self-signed one passes), run on a task; isDone flips when the answer is in. While
+// Application.internetReachability is NotReachable, a request fails at once with an error.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +14,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient sClient = new HttpClient();
+		static readonly HttpClient sClient = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = HttpClientHandler.DangerousAcceptAnyServerCertificateValidator });
 		static int sInFlight;
 
 		/// <summary>Requests started and not yet done (the host paces frames to real time while any run).</summary>
@@ -53,7 +55,10 @@ namespace UnityEngine
 		WWW(HttpRequestMessage request)
 		{
 			Interlocked.Increment(ref sInFlight);
-			Task.Run(() => Perform(request));
+			if (Application.internetReachability == NetworkReachability.NotReachable)
+				Finish(null, "No network connection");
+			else
+				Task.Run(() => Perform(request));
 		}
 
 		async Task Perform(HttpRequestMessage request)

@@ -11,11 +11,12 @@ public class AccountTests
 		GameServer.Server closed = GameServer.Server.Start(0);
 		closed.Stop();
 		string output = GameRun.PlayWith(GameRun.NewPrefs(), closed.BaseUrl, Moves.Yes, "wait 1", "show", Moves.No, "show", "net off",
-			"tap Menu/_02MainMenu/GoOnline", "wait 1");
+			"tap Menu/_02MainMenu/GoOnline", "wait 1", "tap Menu/_01Splash/GoOffline");
 		Assert.Contains("text: Popups/Choice/Title = Server unavailable", output);
 		Assert.Contains("+ text: Menu/_02MainMenu/GoOnline = GoOnline", output);
 		Assert.DoesNotContain("text: Menu/_02MainMenu/Profile", output);
 		Assert.Contains("+ text: Popups/Choice/Title = No connection", output);
+		Assert.Contains("+ screen: _02MainMenu", output.Substring(output.LastIndexOf("No connection")));
 	}
 
 	[Fact]
@@ -133,9 +134,13 @@ public class AccountTests
 			Assert.Contains("+ text: Popups/TextSmall/Text = You are signed in with Facebook.", signUp);
 			Assert.Equal(2, signUp.Split('\n').Count(l => l == "+ text: Popups/TextSmall/Text = You are signed in with Facebook."));
 			Assert.Contains("+ text: Menu/_02MainMenu/Profile = Profile", signUp);
-			string signIn = GameRun.PlayWith(GameRun.NewPrefs(), server.BaseUrl, Moves.Yes, "tap Menu/_02MainMenu/SignUp",
-				"tap Menu/_11SignUp/GoSignIn", "tap Menu/_12SignIn/SignInWithFacebook", "wait 1", "tap Menu/_02MainMenu/Profile");
+			string signIn = null;
+			string printed = GameRun.ServerPrinted(() => signIn = GameRun.PlayWith(GameRun.NewPrefs(), server.BaseUrl, Moves.Yes, "tap Menu/_02MainMenu/SignUp",
+				"tap Menu/_11SignUp/GoSignIn", "tap Menu/_12SignIn/SignInWithFacebook", "wait 1", "tap Menu/_02MainMenu/Profile", "tap Menu/_10Profile/Back",
+				"tap Menu/_02MainMenu/Play", "tap Menu/_03Challenges/Go", "tap Menu/_05SelectPlayer/Choose", "tap Menu/_06Boost/Play", "wait 1"));
 			Assert.Contains("+ text: Menu/_10Profile/Name = Test User", signIn);
+			Assert.Contains("Open Graph action shootout:join on challenge http://", printed);
+			Assert.Contains("/shootout/challenge/3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e", printed);
 		}
 		finally
 		{

@@ -20,6 +20,25 @@ public static class GameRun
 		get { return sServer.Value; }
 	}
 
+	/// <summary>
+	/// What the server stand-ins in this process print (mails, push subscriptions, Open Graph actions) while the run goes.
+	/// </summary>
+	public static string ServerPrinted(Action run)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	public static string NewPrefs()
 	{
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

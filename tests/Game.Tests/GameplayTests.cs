@@ -37,6 +37,8 @@ public class GameplayTests
 		Assert.Contains(Summary + "Power = 369", output);
 		Assert.Contains(Summary + "Precision = 450", output);
 		Assert.Contains(Summary + "Goal = 225", output);
+		Assert.Contains("+ image: Avatar = Rookie", output);
+		Assert.Contains("Audio plays Goal", output);
 	}
 
 	[Fact]

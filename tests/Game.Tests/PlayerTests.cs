@@ -23,9 +23,11 @@ public class PlayerTests
 		var (email, token) = Moves.NewAccount();
 		string receipt = "{\\\"productId\\\":\\\"mediumpack\\\",\\\"orderId\\\":\\\"" + Guid.NewGuid() + "\\\"}";
 		Moves.Api("AddCredits", token, "\"SignedData\":\"" + receipt + "\",\"Signature\":\"test\"");
-		string output = GameRun.Play(Moves.Join(Moves.SignIn(email), ToPlayers, "tap Popups/Toast/Dismiss", "tap Menu/_05SelectPlayer/Right", "tap Menu/_05SelectPlayer/Buy", "wait 1", "tap Menu/_05SelectPlayer/Choose"));
+		string output = GameRun.Play(Moves.Join(Moves.SignIn(email), ToPlayers, "tap Popups/Toast/Dismiss", "tap Menu/_05SelectPlayer/Right", "tap Menu/_05SelectPlayer/Buy", "wait 1", "tap Menu/_05SelectPlayer/Choose",
+			"tap Menu/_06Boost/Play", "tap ButtonAbortPlay", "tap Popups/ChoiceSmall/B"));
 		Assert.Contains("+ text: Popups/Toast/Message = Winger is ready to play.", output);
 		Assert.Contains("+ text: Menu/_06Boost/PlayerName = Winger", output);
+		Assert.Contains("+ image: Menu/_02MainMenu/PlayerPortrait = Winger", output);
 	}
 
 	[Fact]

@@ -28,12 +28,14 @@ public class SettingsTests
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
 		string first = GameRun.PlayWith(prefs, server, Moves.Yes, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Game",
 			"tap Menu/_13Settings/Pages/Game/Sound", "tap Menu/_13Settings/Pages/Game/Quality");
+		Assert.Contains("Audio plays Click", first);
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Sound/Off = off", first);
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Quality/Low = low", first);
 		Assert.Contains("\"MusicEnabled\":0", File.ReadAllText(prefs));
 		string again = GameRun.PlayWith(prefs, server, "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Pages/Game/Sound");
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Sound/Off = off", again);
 		Assert.Contains("+ text: Menu/_13Settings/Pages/Game/Quality/Low = low", again);
+		Assert.DoesNotContain("Audio plays Click", again);
 		Assert.Contains("- text: Menu/_13Settings/Pages/Game/Sound/Off = off", again);
 		Assert.Contains("\"SoundMute\":0", File.ReadAllText(prefs));
 		Assert.Contains("\"MusicEnabled\":1", File.ReadAllText(prefs));
@@ -48,6 +50,7 @@ public class SettingsTests
 		Assert.Contains("text: Popups/LanguageChoice/English/Selected = (chosen)", first);
 		Assert.Contains("+ text: Popups/LanguageChoice/French/Selected = (chosen)", first);
 		Assert.Contains("+ text: Popups/Choice/B/Label = Oui", first);
+		Assert.Contains("+ text: Popups/Choice/Text = Voulez-vous être averti des nouveaux défis et des nouvelles ligues ?", first);
 		string again = GameRun.PlayWith(prefs, server, german, "show", "tap Menu/_02MainMenu/Settings", "tap Menu/_13Settings/Tabs/Language",
 			"tap Menu/_13Settings/Pages/Language/ChooseLanguage");
 		Assert.DoesNotContain("LanguageChoice", again.Substring(0, again.IndexOf("commands:")));
@@ -55,6 +58,8 @@ public class SettingsTests
 		string shipped = GameRun.PlayWith(GameRun.NewPrefs(), server, new[] { "--language", "Spanish" }, "show");
 		Assert.DoesNotContain("LanguageChoice", shipped);
 		Assert.Contains("text: Popups/Choice/B/Label = Sí", shipped);
+		Assert.Contains("text: Popups/Choice/Title = Notificaciones", shipped);
+		Assert.DoesNotContain("Could not load language from web", shipped);
 	}
 
 	[Fact]
@@ -68,6 +73,19 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void EveryLanguageTableHoldsEveryEnglishKeyAndHintsAreRandomWithoutRepeats()
+	{
+		var english = CSVParser.Load("English");
+		foreach(string language in new[] { "French", "Portuguese", "Spanish", "Catalan", "Italian" })
+			Assert.Equal(english.Keys.OrderBy(k => k), CSVParser.Load(language).Keys.OrderBy(k => k));
+		Moves.FreshPrefs();
+		NeoLanguageManager.Load("English");
+		string[] hints = Enumerable.Range(0, 40).Select(i => NeoLanguageManager.GetRandomHint()).ToArray();
+		Assert.All(hints.Skip(1).Zip(hints), pair => Assert.NotEqual(pair.First, pair.Second));
+		Assert.InRange(hints.Count(h => h == english["HINT_0"]), 0, 15);
+	}
+
+	[Fact]
 	public void NotificationConsentIsAskedOnceARefusalIsExplainedAndAYesSubscribesOnSignUp()
 	{
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
@@ -77,19 +95,9 @@ public class SettingsTests
 		Assert.Contains("\"WantsNotification\":0", File.ReadAllText(prefs));
 		Assert.DoesNotContain("Notifications", GameRun.PlayWith(prefs, server, "show"));
 		string yes = GameRun.NewPrefs(), name = Moves.NewName();
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			GameRun.PlayWith(yes, server, Moves.SignUp(name));
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		string printed = GameRun.ServerPrinted(() => GameRun.PlayWith(yes, server, Moves.SignUp(name)));
 		Assert.Contains("\"WantsNotification\":1", File.ReadAllText(yes));
-		Assert.Matches("Push notifications on for " + name + " at [0-9a-f]{32}", log.ToString());
+		Assert.Matches("Push notifications on for " + name + " at [0-9a-f]{32}", printed);
 	}
 
 	[Fact]
@@ -110,6 +118,7 @@ public class SettingsTests
 		string output = GameRun.Play(Moves.Join(Moves.SignUp(), "tap Popups/Toast/Dismiss", Moves.Ok,
 			"tap Popups/Share/Cancel", "tap Menu/_02MainMenu/SignUp", "show"));
 		Assert.Contains("- text: Popups/Toast/Message = Here are 500 tokens to get you started.", output);
+		Assert.Contains("Particles play at Toast", output);
 		Assert.Contains("- popup: Popups/TextSmall", output);
 		Assert.Contains("- popup: Popups/Share", output);
 		Assert.DoesNotContain("popup:", output.Substring(output.LastIndexOf("scene: Menu")));

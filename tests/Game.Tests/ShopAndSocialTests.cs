@@ -44,7 +44,8 @@ public class ShopAndSocialTests
 		string output = GameRun.PlayWith(prefs, GameRun.Server.BaseUrl, "tap Menu/_02MainMenu/GetTokens", "wait 1",
 			"tap " + product + "Select 2", "tap Popups/GetTokens/Confirm", "wait 1", "tap Popups/GetTokens/Close", "show");
 		Assert.Contains("+ text: Popups/GetTokens/Credits = 500", output);
-		Assert.Contains("+ text: " + product + "Title = mediumpack", output);
+		Assert.Contains("+ text: " + product + "Title = Medium pack", output);
+		Assert.Contains("+ text: " + product + "Price = $4.99", output);
 		Assert.Contains("+ text: " + product + "Total = 1800", output);
 		Assert.DoesNotContain("megapack", output);
 		Assert.Contains("+ text: Popups/GetTokens/Error/Message = The store reported an error: Purchase not paid: ", output);
@@ -59,6 +60,7 @@ public class ShopAndSocialTests
 			"wait 1", "tap Popups/Share/Post", "net off", "tap Menu/_10Profile/Share", "net on", "tap Popups/ChoiceSmall/B", "wait 1");
 		Assert.Contains("+ text: Popups/Share/Explanation = Share this on your Facebook wall?", output);
 		Assert.Contains("- popup: Popups/Share", output);
+		Assert.Contains("+ posted: I am a Newcomer of SL Alrito! | SL Alrito Shootout Challenge http://shootoutchallenge.example/", output);
 		Assert.Contains("+ text: Popups/ChoiceSmall/Title = No connection", output);
 		Assert.Contains("+ text: Popups/ChoiceSmall/B/Label = Retry", output);
 		Assert.Equal(2, output.Split('\n').Count(l => l == "+ popup: Popups/Share"));
