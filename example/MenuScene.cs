@@ -76,8 +76,9 @@ public static partial class Scenes
 	public static ButtonSwitchScreen Go(GameObject parent, string name, string id, bool checkOnline = false)
 	{
 		ButtonSwitchScreen made = Btn<ButtonSwitchScreen>(parent, name);
-		made.GetComponent<BTButton>().scriptWithMethodToInvoke = Sfx(made.gameObject, "Click");
-		made.GetComponent<BTButton>().methodToInvoke = "ButtonClick";
+		BTButton button = made.GetComponent<BTButton>();
+		button.scriptWithMethodToInvoke = Sfx(made.gameObject, "Click");
+		button.methodToInvoke = "ButtonClick";
 		made.mScreenID = id;
 		made.mCheckOnline = checkOnline;
 		made.mOfflineScreenID = "_01Splash";

@@ -314,10 +314,11 @@ namespace GameServer
 			if (method == "POST" && parts.Length == 2 && parts[0] == "me" && parts[1].Contains(':'))
 				return (200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(OpenGraphAction(parts[1], target), Json));
 			if (method == "GET" && last.EndsWith(".png")) return (200, "image/png", mPng);
-			if (method == "GET" && last == "version.txt" && parts.Length >= 2 && ErrorTexts.ContainsKey(parts[parts.Length - 2]))
+			string language = parts.Length >= 2 ? parts[parts.Length - 2] : string.Empty;
+			if (method == "GET" && last == "version.txt" && ErrorTexts.ContainsKey(language))
 				return (200, Text, Encoding.UTF8.GetBytes("1"));
-			if (method == "GET" && last == "language.txt" && parts.Length >= 2 && ErrorTexts.ContainsKey(parts[parts.Length - 2]))
-				return (200, Text, Encoding.UTF8.GetBytes(LanguageFile(parts[parts.Length - 2])));
+			if (method == "GET" && last == "language.txt" && ErrorTexts.ContainsKey(language))
+				return (200, Text, Encoding.UTF8.GetBytes(LanguageFile(language)));
 			string shareId = Path.GetFileNameWithoutExtension(last);
 			if (method == "GET" && ShareMessages.ContainsKey(shareId))
 				return (200, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(ShareText(shareId), Json));
