@@ -35,9 +35,8 @@ public class ButtonShareToFacebookChallenge : ButtonShareToFacebook {
 				}
 				return;
 			}
-			// Compares the division's highest score, not the player's own, against the qualifying
-			// score.
-			if(round.Division != null && round.Division.mHighestScore >= round.Division.mQualifyingScore.Score)
+			// Compares the player's own score against the qualifying score.
+			if(round.Division != null && round.Division.mOwnScore >= round.Division.mQualifyingScore.Score)
 			{
 				CurrentlyQualified();
 				return;

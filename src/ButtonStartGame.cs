@@ -16,10 +16,11 @@ public class ButtonStartGame : ButtonAction {
 	
 	/// <summary>
 	/// A missing token or challenge id stores an already-built result instead of calling the
-	/// server, so Update treats it like any other result.
+	/// server, so Update treats it like any other result, spinner included.
 	/// </summary>
 	void PerformRequest()
 	{
+		SpinningFootballManager.IncreaseSpinningFootball();
 		if(string.IsNullOrEmpty(WebServiceParameters.TokenID))
 		{
 			mWebRequest = new WebResult("NoTokenID");
@@ -32,7 +33,6 @@ public class ButtonStartGame : ButtonAction {
 			return;
 		}
 		mWebRequest = WebServices.StartGame(WebServiceParameters.CurrentlySelectedChallengeID);
-		SpinningFootballManager.IncreaseSpinningFootball();
 		
 	}
 	
@@ -46,7 +46,6 @@ public class ButtonStartGame : ButtonAction {
 		{
 			return;
 		}
-		// The spinner is decreased even for local results that never increased it.
 		SpinningFootballManager.DecreaseSpinningFootball();
 		if(!mWebRequest.Success)
 		{
@@ -67,11 +66,12 @@ public class ButtonStartGame : ButtonAction {
 		}
 		
 		
-		// The request is not cleared on success, so this runs every frame after completion.
 		GameplayControl.InitializeSession((string)mWebRequest.Data["SessionId"],
 											ChallengeDataHandler.GetDefaultData(),
 											TEMP_PLAYER
 											);
+		// Cleared so the session is initialized only once.
+		mWebRequest = null;
 	}
 	
 	void HandleError()

@@ -90,8 +90,7 @@ public class ChallengeTemplate : MonoBehaviour
 	{
 		get
 		{
-			// FindCurrentLeague can return an index past mRounds when there are more buttons than
-			// rounds. The value -1 means there is no score.
+			// The value -1 means there is no score.
 			if(mData != null 
 			&& mData.mRounds[FindCurrentLeague()] != null 
 			&& mData.mRounds[FindCurrentLeague()].Division != null)
@@ -160,9 +159,7 @@ public class ChallengeTemplate : MonoBehaviour
 				mLeagueButtons[i].mLeagueDate.Text = MakeSensibleLeagueDateText(data.mRounds[i].mStartDate, data.mRounds[i].mEndDate);
 			}
 		}
-		// The clamp allows the value mLeagueButtons.Length, which is one past the last button.
-		// MarkLeague indexes mLeagueButtons[league], so the value must stay below that.
-		// FindCurrentLeague itself never returns more than Length-1.
+		// FindCurrentLeague never returns more than the last button that has a round.
 		int league = Mathf.Clamp(FindCurrentLeague(), 0, mLeagueButtons.Length);
 		
 		if(!mIsHallOfFame)
@@ -221,6 +218,7 @@ public class ChallengeTemplate : MonoBehaviour
 			qual = mData.mRounds[league].Division.mQualifyingScore.Score;
 		}
 		double mapoScore = mData.mRounds[league].Division != null ? mData.mRounds[league].Division.mOwnScore : 0;
+		mQualified = mIsHighest = false;
 		if(mapoScore >= qual)
 		{
 			mQualified = true;
@@ -395,12 +393,13 @@ public class ChallengeTemplate : MonoBehaviour
 	/// <summary>
 	/// This returns the first button whose window holds now. Once the last league's end has passed,
 	/// it returns the last index. Before the first start, or in a gap between leagues, it returns
-	/// 0. Null buttons are skipped.
+	/// 0. Null buttons, and buttons past the challenge's rounds, are skipped.
 	/// </summary>
 	public int FindCurrentLeague()
 	{
 		DateTime now = DateTime.UtcNow;
-		for(int i=0; i<mLeagueButtons.Length; i++)
+		int leagues = mData != null ? Mathf.Min(mLeagueButtons.Length, mData.mRounds.Length) : mLeagueButtons.Length;
+		for(int i=0; i<leagues; i++)
 		{
 			if(mLeagueButtons[i] != null)
 			{
@@ -408,7 +407,7 @@ public class ChallengeTemplate : MonoBehaviour
 				{
 					return i;
 				}
-				else if(i == mLeagueButtons.Length - 1 && now.CompareTo(mLeagueButtons[i].mEnd) > 0)
+				else if(i == leagues - 1 && now.CompareTo(mLeagueButtons[i].mEnd) > 0)
 				{
 					return i;
 				}
@@ -456,7 +455,7 @@ public class ChallengeTemplate : MonoBehaviour
 					{
 						show = false;
 					}
-					else if(mData.mRounds[currentLeague].Division.mStatus == "CanPlay")
+					else if(mData.mRounds[currentLeague].Division != null && mData.mRounds[currentLeague].Division.mStatus == "CanPlay")
 					{
 						show = true;
 					}
@@ -528,8 +527,7 @@ public class ChallengeTemplate : MonoBehaviour
 		ChallengeDivision div = mData.mRounds[league].Division;
 		// A win is shown only when the last-league round (index 3) has ended, the own score is
 		// within 1 of the highest, and the highest player's name matches this player. The
-		// "ToastWon" flag limits the share and toast to one per challenge. The share reads
-		// mPrizes[0], so prizes must not be empty here.
+		// "ToastWon" flag limits the share and toast to one per challenge.
 		if(div != null && div.mStatus == "Ended" 
 		&& Math.Abs(div.mHighestScore - div.mOwnScore) < 1.0
 		&& div.mHighestPlayerName == WebServiceParameters.DisplayName
@@ -541,19 +539,18 @@ public class ChallengeTemplate : MonoBehaviour
 			if(PlayerPrefs.GetInt("ToastWon" + mData.mChallengeID, 0) == 0)
 			{
 				PlayerPrefs.SetInt("ToastWon" + mData.mChallengeID, 1);
+				string shortPrize = mPrizes.Length > 0 ? mPrizes[0] : NeoLanguageManager.Get("SELECT_CHALLENGE_NO_PRIZE");
 				string descriptionID = "CHT_W";
 				Dictionary <string, string> listOfNameValues = new Dictionary<string, string>();
 				listOfNameValues.Add("<challenge name>", mData.mName);
 				listOfNameValues.Add("<score>", Math.Floor(div.mOwnScore).ToString());
-				listOfNameValues.Add("<short prize text>", mData.mPrizes[0]);
+				listOfNameValues.Add("<short prize text>", shortPrize);
 				SocialManager.ShareOnFacebook(descriptionID, listOfNameValues);
 				OpenGraphCentral.ActOnPrize(OGC.Win, mData.mChallengeID, string.Empty, () =>
 				{
-					// This toast uses mShortPrize.Text, which MakeMeBeautiful sets before it calls
-					// MarkLeague.
 					ToastManager.QueueToast(NeoLanguageManager.Get("TOAST_WON_THE_CHALLENGE_TITLE"),
 					NeoLanguageManager.Get("TOAST_WON_THE_CHALLENGE_DESC_PART_0") 
-					+ " " + mShortPrize.Text + " "
+					+ " " + shortPrize + " "
 					+ NeoLanguageManager.Get("TOAST_WON_THE_CHALLENGE_DESC_PART_1")
 					+ " " + mData.mName + "!");
 				});
@@ -573,6 +570,8 @@ public class ChallengeTemplate : MonoBehaviour
 			double perCent = quala > 0 ? mappedScore / Math.Floor(quala) : 1;
 			if(perCent < 1)
 			{
+				mBestScoreSlider.gameObject.SetActive(true);
+				mBestScorePercentage.gameObject.SetActive(true);
 				mBestScoreSlider.Value = (float)perCent;
 				// The value is truncated to one decimal place. For example, 0.12345 becomes 123/10
 				// = "12.3%".

@@ -205,10 +205,8 @@ public class GameLogic : MonoBehaviour
 		{
 			MenuManager.GoToMenuScreen("_08Retry");
 			ScoreSummaryManager.ShotIndicator[] indicators = new ScoreSummaryManager.ShotIndicator[mSessionData.mShots.Length];
-			for (int i = 0; i < indicators.Length; i++)
+			for (int i = 0; i < indicators.Length && i < Instance.mIndicators.Length; i++)
 			{
-				// Assumes at least as many indicators as shots, unlike the bounded checks
-				// elsewhere.
 				indicators[i] = Instance.mIndicators[i].mLastIndicate;
 			}
 			ScoreSummaryManager.IndicateShots(indicators);
@@ -216,7 +214,7 @@ public class GameLogic : MonoBehaviour
 		else
 		{
 			ScoreSummaryManager.ShotIndicator[] indicators = new ScoreSummaryManager.ShotIndicator[mSessionData.mShots.Length];
-			for (int i = 0; i < indicators.Length; i++)
+			for (int i = 0; i < indicators.Length && i < Instance.mIndicators.Length; i++)
 			{
 				indicators[i] = Instance.mIndicators[i].mLastIndicate;
 			}
@@ -246,7 +244,7 @@ public class GameLogic : MonoBehaviour
 			if (useRetryScreen)
 			{
 				ScoreSummaryManager.ShotIndicator[] indicators = new ScoreSummaryManager.ShotIndicator[mSessionData.mShots.Length];
-				for (int i = 0; i < indicators.Length; i++)
+				for (int i = 0; i < indicators.Length && i < Instance.mIndicators.Length; i++)
 				{
 					indicators[i] = Instance.mIndicators[i].mLastIndicate;
 				}
@@ -495,8 +493,9 @@ public class GameLogic : MonoBehaviour
 	// Try again
 	public void TryScoreSubmit()
 	{
-		// With no network no request is made; the popup lets the player retry or give up.
-		if (Application.internetReachability == NetworkReachability.NotReachable)
+		// With no network no request is made; the popup lets the player retry or give up. A practice
+		// is never submitted, so it asks nothing.
+		if (!IsPractise && Application.internetReachability == NetworkReachability.NotReachable)
 		{
 			ChoicePopups.ChoicePopupRequest scoreSubmit = new ChoicePopups.ChoicePopupRequest();
 			scoreSubmit.A_ButtonText = NeoLanguageManager.Get("POPUP_SCORE_SUBMIT_FAIL_BUTTON_A");

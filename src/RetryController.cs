@@ -65,6 +65,8 @@ public class RetryController : MonoBehaviour {
 	}
 	
 	public void Retry() {
+		// A purchase already on its way is not sent again.
+		if (mRetryResult != null) return;
 		//check tokens
 		
 		bool enough = false;

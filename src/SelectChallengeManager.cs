@@ -211,6 +211,12 @@ public class SelectChallengeManager : MonoBehaviour
 				break;
 				}
 			}
+			else if(!CanStartSelected && !mHasUpdatedState)
+			{
+				// A challenge that has not started offers no button.
+				DisableBottomRightButtons();
+				mHasUpdatedState = true;
+			}
 		}
 		
 		UpdateDotSweepSelection();
@@ -387,7 +393,7 @@ public class SelectChallengeManager : MonoBehaviour
 						}
 						else
 						if((mChallenges[i].mRounds[j].Division.mStatus == "WaitingForResults" && 
-							mChallenges[i].mRounds[j].Division.mOwnScore > 2) != beHallOfFame)
+							mChallenges[i].mRounds[j].Division.mOwnScore > 2) != beHallOfFame && mChallenges[i].mRounds[j].Division.mStatus != "CanPlay")
 						{
 							ArrayHelper.AddObjectToArray(mChallenges[i], aList2, out aList2);
 						}
@@ -400,6 +406,7 @@ public class SelectChallengeManager : MonoBehaviour
 		
 		// go through the challenges
 		int anIndexToShow = 0;
+		int aNewIndex = mChallenges.Length - 1;
 		for(int i=0; i<mChallenges.Length; i++)
 		{
 			// add a new element for each of them
@@ -440,7 +447,9 @@ public class SelectChallengeManager : MonoBehaviour
 					aCTemplate.SetTemplateAvailability(ChallengeAvailability.CANNOT_UNLOCK);
 				}
 				aCTemplate.HallOfFame(beHallOfFame);
+				int aNewBefore = ChallengeTemplate.mNewChallenges;
 				aCTemplate.MakeMeBeautiful(mChallenges[i]);
+				aNewIndex = ChallengeTemplate.mNewChallenges > aNewBefore ? i : aNewIndex;
 				
 				// A challenge chosen before wins the initial scroll position; without one, the
 				// last challenge whose template reports a current league (index >= 0) is used.
@@ -471,9 +480,9 @@ public class SelectChallengeManager : MonoBehaviour
 		{
 			ToastManager.QueueToast(NeoLanguageManager.Get("TOAST_NEW_CHALLENGE_AVAILABLE_TITLE"), 
 														 NeoLanguageManager.Get("TOAST_NEW_CHALLENGE_AVAILABLE_DESC_PART_0") + 
-														 " "+mChallenges[mChallenges.Length - 1].mName+" " +
+														 " "+mChallenges[aNewIndex].mName+" " +
 														 NeoLanguageManager.Get("TOAST_NEW_CHALLENGE_AVAILABLE_DESC_PART_1") +
-														 " " + mChallenges[mChallenges.Length - 1].mPrizes[0] + "!");
+														 " " + (mChallenges[aNewIndex].mPrizes.Length > 0 ? mChallenges[aNewIndex].mPrizes[0] : NeoLanguageManager.Get("SELECT_CHALLENGE_NO_PRIZE")) + "!");
 		}
 		// reset new challenge counter
 		ChallengeTemplate.mNewChallenges = 0;

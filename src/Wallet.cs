@@ -11,6 +11,9 @@ public class Wallet : MonoBehaviour
 	private static int mPoints;
 	public static int Points { get { return mPoints; } }
 
+	// Failed refreshes in a row that may still be retried.
+	private static int mRetriesLeft = 3;
+
     private static int mFake;
     public static int FakeMoney { get { return mFake; } set { mFake = value; } }
 
@@ -29,9 +32,12 @@ public class Wallet : MonoBehaviour
 		result.OnCompleteEvent -= UpdateDone;
 		if (!result.Success)
 		{
-			// Auth errors stop the retry; any other failure issues a new request.
-			if (result.Error == "InvalidTokenId" || result.Error == "IncorrectApiKey")
+			// Auth errors stop the retry; any other failure issues a new request, at most three in a row.
+			if (result.Error == "InvalidTokenId" || result.Error == "IncorrectApiKey" || --mRetriesLeft < 0)
+			{
+				mRetriesLeft = 3;
 				return;
+			}
 			var replaceResult = UpdateRequest();
 
 			// Copies the other listeners onto the retry, skipping this handler because the retry
@@ -45,6 +51,7 @@ public class Wallet : MonoBehaviour
 			return;
 		}
 
+		mRetriesLeft = 3;
 		if (result.Data.ContainsKey("Credits"))
 			mCredits = int.Parse(result.Data["Credits"].ToString());
 		if (result.Data.ContainsKey("Points"))

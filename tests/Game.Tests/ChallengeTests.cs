@@ -15,11 +15,15 @@ public class ChallengeTests
 		Assert.Contains("+ text: Popups/Toast/Title = New challenges", output);
 		Assert.Contains("+ text: Menu/_03Challenges/List/ChallengeCard(Clone)/OtherMessage/Text = League starts in", output);
 		Assert.Contains("+ text: Menu/_03Challenges/List/ChallengeCard(Clone)/League1/Gray = [not started]", output);
+		// A challenge that has not started (the second card) offers no Go button.
+		string[] replies = output.Split('\n');
+		Assert.Equal("- text: Menu/_03Challenges/Go = Go", replies[Array.IndexOf(replies, "+ text: Menu/_03Challenges/Left = <") - 1]);
 		Assert.Equal(3, output.Split('\n').Count(l => l == "text: Menu/_03Challenges/Dots/Dot(Clone) = o"));
 		Assert.Contains("+ text: Menu/_03Challenges/Left = <", output);
 		Assert.Contains("+ text: Menu/_04HallOfFame/List/ChallengeCard(Clone)/Title = Winter Classic", output);
 		Assert.Contains("+ text: Menu/_04HallOfFame/List/ChallengeCard(Clone)/PrizeIntro = Winner: Anna Striker", output);
 		Assert.DoesNotContain("Menu/_04HallOfFame/List/ChallengeCard(Clone)/Title = Summer Trophy", output);
+		Assert.DoesNotContain("Menu/_04HallOfFame/List/ChallengeCard(Clone)/Title = Spring Cup", output);
 	}
 
 	[Fact]
@@ -88,12 +92,15 @@ public class ChallengeTests
 			{
 				string session = Moves.Api("StartGame", token, "\"ChallengeId\":\"3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e\"", server).GetProperty("SessionId").GetString();
 				Moves.Api("SubmitScore", token, "\"SessionId\":\"" + session + "\",\"Score\":" + scores[i], server);
-				seen[i] = GameRun.PlayWith(prefs, server.BaseUrl, Moves.Join(i == 0 ? Moves.SignIn(email) : new[] { Moves.Ready }, "tap Menu/_02MainMenu/Play"));
+				seen[i] = GameRun.PlayWith(prefs, server.BaseUrl, Moves.Join(i == 0 ? Moves.SignIn(email) : new[] { Moves.Ready }, "tap Menu/_02MainMenu/Play",
+					"tap Menu/_03Challenges/List/ChallengeCard(Clone)/Share", "tap Popups/Share/Post"));
 			}
 			// The bots score 1500, 1200, 900, 600 and 300 in the qualifying league, and four qualify.
 			Assert.Contains(card + "BestScore/Percentage = 75%", seen[0]);
 			Assert.Contains(card + "LowestQualifying/Score = 600", seen[0]);
 			Assert.DoesNotContain("[currently qualified]", seen[0]);
+			// Below the qualifying score the card shares the plain invitation, though the division's top score is above it.
+			Assert.Contains("+ posted: Come and play the SL Alrito Shootout Challenge!", seen[0]);
 			Assert.Contains(card + "StampCurrentlyQualified = [currently qualified]", seen[1]);
 			Assert.DoesNotContain("Percentage", seen[1]);
 			Assert.Contains(card + "StampCurrentTopScore = [current top score]", seen[2]);

@@ -30,7 +30,9 @@ public class GameplayTests
 	[Fact]
 	public void SwipesAlongTheArrowsInTimeScoreAGoal()
 	{
-		string output = GameRun.Play(Join(Practice, Shot(new[] { Up, Left, Up }), "tap Menu/_09ScoreSummary/FinishCounting"));
+		string[] miss = Shot(new[] { Down, Down, Down });
+		string output = GameRun.Play(Join(Practice, Shot(new[] { Up, Left, Up }), "tap Menu/_09ScoreSummary/FinishCounting", "tap Menu/_09ScoreSummary/ButtonNextShot",
+			"wait 2.0666667", miss, NextShot, miss, NextShot, miss, NextShot, "net off", miss, "wait 4"));
 		Assert.Contains("+ arrow: left", output);
 		Assert.Contains(Summary + "Title = Goal!", output);
 		Assert.Contains("+ text: ShotIndicators/Ball0/Goal = goal", output);
@@ -39,6 +41,9 @@ public class GameplayTests
 		Assert.Contains(Summary + "Goal = 225", output);
 		Assert.Contains("+ image: Avatar = Rookie", output);
 		Assert.Contains("Audio plays Goal", output);
+		// A practice that ends offline asks nothing, for it is never submitted.
+		Assert.Contains(Summary + "Total = 1 044", output);
+		Assert.DoesNotContain("Score not sent", output);
 	}
 
 	[Fact]
