@@ -145,6 +145,8 @@ public class EliasMusicManager : MonoBehaviour
 			mus.fadeOutAndStop = false;
 			mus.source.volume = volume;
 			mus.source.pitch = pitch;
+			mus.fadeToVolume = volume;
+			mus.fadeToPitch = pitch;
 			
 			return;
 		}

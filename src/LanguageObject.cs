@@ -7,7 +7,7 @@ public class LanguageObject : MonoBehaviour {
 		string languageID = NeoLanguageManager.GetLanguageCode();
 		for(int i=0;i<trans.Length;i++)
 		{
-			if((Object)trans[i] != (Object)transform)
+			if((Object)trans[i].parent == (Object)transform)
 			{
 				GameObject go = trans[i].gameObject;
 				go.SetActive( go.name == languageID);

@@ -210,6 +210,7 @@ public class NeoLanguageManager
 	public static void Load( string language )
 	{
 		PlayerPrefs.SetString("UsedLanguage", language.ToString ());
+		mKeys = null;
 		Load ();
 		// Switching language forces challenges to refresh on their next check.
 		ChallengeUpdater.ForceUpdateAllOnNextCheck();
@@ -236,7 +237,7 @@ public class NeoLanguageManager
 	{
 		if( !PlayerPrefs.HasKey("UsedLanguage"))
 		{
-			PlayerPrefs.SetString("UsedLanguage", Application.systemLanguage.ToString ());
+			Load ();
 		}
 
 		 // Only the part before the first underscore is matched, so regional variants share one

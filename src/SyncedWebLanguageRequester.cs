@@ -42,11 +42,8 @@ public class SyncedWebLanguageRequester : MonoBehaviour
 		if (!Languages.ContainsKey(language + "_" + TeamCentralControl.Team))
 		{
 			var key = "language_synced_" + language;
-			if (!PlayerPrefs.HasKey(key))
-			{
-				var newLang = new WebSyncedLanguage(language, TeamCentralControl.Team.ToString(), PlayerPrefs.GetString(key));
-				Languages.Add(newLang.mLanguageKey, newLang);
-			}
+			var newLang = new WebSyncedLanguage(language, TeamCentralControl.Team.ToString(), PlayerPrefs.GetString(key));
+			Languages.Add(newLang.mLanguageKey, newLang);
 		}
 	}
 
@@ -119,6 +116,7 @@ public class SyncedWebLanguageRequester : MonoBehaviour
 							language.mLanguageValues.Clear();
 						}
 						language.mLanguageValues = CSVParser.parseLanguage(translationDataRequest.text);
+						language.mLanguageVersion = version;
 					}
 					else
 					{

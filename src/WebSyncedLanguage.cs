@@ -30,15 +30,14 @@ public class WebSyncedLanguage
 			mLanguageVersion = 0;
 			PlayerPrefs.SetInt(versionKey, mLanguageVersion);
 		}
-		int version = PlayerPrefs.GetInt(versionKey);
-		if (version != 0)
+		mLanguageVersion = PlayerPrefs.GetInt(versionKey);
+		if (mLanguageVersion != 0)
 		{
 			var key = team + "_" + language + "_web";
 			if (PlayerPrefs.HasKey(key) || mLanguageVersion != 0)
 			{
-				// The parsed result is discarded, so mLanguageValues stays null until a web
-				// download fills it.
-				CSVParser.parseLanguage(PlayerPrefs.GetString(key));
+				// The stored table serves until a newer web version is downloaded.
+				mLanguageValues = CSVParser.parseLanguage(PlayerPrefs.GetString(key));
 			}
 		}
 	}
@@ -53,7 +52,8 @@ public class WebSyncedLanguage
 	}
 
 	/// <summary>
-	/// False until a table has been downloaded, so callers never reach GetValue with a null table.
+	/// False until a table has been read from the stored copy or downloaded, so callers never reach
+	/// GetValue with a null table.
 	/// </summary>
 	public bool HasKey(string key)
 	{

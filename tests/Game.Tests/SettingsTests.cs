@@ -42,7 +42,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void FirstRunOffersTheLanguageChoiceUnlessTheDeviceLanguageIsShippedAndTextsFollow()
+	public void FirstRunOffersTheLanguageChoiceUnlessTheDeviceLanguageIsShippedAndTextsFollowItAndAWebTableSyncedEarlier()
 	{
 		string prefs = GameRun.NewPrefs(), server = GameRun.Server.BaseUrl;
 		string[] german = { "--language", "German" };
@@ -60,6 +60,42 @@ public class SettingsTests
 		Assert.Contains("text: Popups/Choice/B/Label = Sí", shipped);
 		Assert.Contains("text: Popups/Choice/Title = Notificaciones", shipped);
 		Assert.DoesNotContain("Could not load language from web", shipped);
+		string cached = GameRun.NewPrefs();
+		File.WriteAllText(cached, "{\"Ints\":{\"SLALRITO_English_web_version\":1},\"Strings\":{\"language_synced_English\":\"\","
+			+ "\"SLALRITO_English_web\":\"POPUP_ANDROID_NOTIFICATIONS_DISABLED_TITLE,No notifications\"}}");
+		Assert.Contains("+ text: Popups/TextScroll/Title = No notifications", GameRun.PlayWith(cached, server, Moves.No));
+	}
+
+	[Fact]
+	public void InProcessAFirstRunLanguageObjectFallsBackToEnglishAndShowsItsNestedContentAndMusicKeepsANewVolume()
+	{
+		try
+		{
+			ExampleGame.Start(GameRun.Server.BaseUrl, GameRun.NewPrefs());
+			UnityEngine.PlayerPrefs.DeleteKey("UsedLanguage");
+			UnityEngine.Application.systemLanguage = UnityEngine.SystemLanguage.German;
+			UnityEngine.GameObject flag = null;
+			UnityEngine.Host.Build(() =>
+			{
+				flag = new UnityEngine.GameObject("Flag");
+				Scenes.Obj("Text", Scenes.Obj("en", flag));
+				Scenes.Obj("fr", flag);
+				flag.AddComponent<LanguageObject>();
+			});
+			Assert.Equal("English", UnityEngine.PlayerPrefs.GetString("UsedLanguage"));
+			Assert.True(flag.transform.Find("en/Text").gameObject.activeInHierarchy);
+			Assert.False(flag.transform.Find("fr").gameObject.activeSelf);
+			EliasMusicManager.PlayMusicWithVolumeAndPitch("Music/MenuSLAlrito", 0.5f, 1.5f);
+			ExampleGame.Execute("wait 1");
+			UnityEngine.AudioSource music = EliasMusicManager.MusicPlaying("Music/MenuSLAlrito").source;
+			Assert.Equal((0.5f, 1.5f), (music.volume, music.pitch));
+		}
+		finally
+		{
+			UnityEngine.Host.Reset();
+			Environment.SetEnvironmentVariable("http_proxy", null);
+			Environment.SetEnvironmentVariable("https_proxy", null);
+		}
 	}
 
 	[Fact]
