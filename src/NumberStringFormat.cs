@@ -10,7 +10,7 @@ public class NumberStringFormat {
             return number;
         }
 
-        for (int i = 3; i < number.Length; i += 4)
+        for (int i = 3; i < number.Length - (number[0] == '-' ? 1 : 0); i += 4)
         {
             number = number.Insert(number.Length-i, " ");
         }

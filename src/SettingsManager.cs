@@ -93,10 +93,10 @@ public class SettingsManager : MonoBehaviour {
             mSettingsScrollList.ScrollToItem(0, 0.25f);
         }
         int index = mSettingsScrollList.SnappedItem.Index;
-		// With one page, index 0 takes this branch and the right arrow is still shown.
+		// With one page, index 0 takes this branch and the right arrow stays hidden.
 		if ( index == 0 ) {
 			mLeftButton.SetActive(false);
-			mRightButton.SetActive(true);
+			mRightButton.SetActive(mSettingsScrollList.sceneItems.Length > 1);
 		}
 		else if ( index == mSettingsScrollList.sceneItems.Length - 1 ) {
 			mLeftButton.SetActive(true);

@@ -78,6 +78,7 @@ public class WebRequester : MonoBehaviour
             
             result.Complete(parsedData);
         }
+        www.Dispose();
     }
 
     private IEnumerator TimeOutRequest(WebResult result, WWW requestRoutine, float timeOut)
