@@ -56,12 +56,11 @@ public class ButtonForgotPassword : ButtonAction
 
 	public override void InputAction(ref POINTER_INFO ptr)
 	{
-		if(ptr.evt == mEvent && ptr.targetObj == mButton)
+		// Only one request is tracked; a press before it completes is ignored.
+		if(ptr.evt == mEvent && ptr.targetObj == mButton && mResult == null)
 		{
 			if(IsValidEmail(mEmailText.Text))
 			{
-				// Only one request is tracked; a second press before completion replaces mResult,
-				// and its spinner is never decreased.
 				mResult=WebServices.ResetPassword(mEmailText.Text);
 				SpinningFootballManager.IncreaseSpinningFootball();
 			}

@@ -26,10 +26,10 @@ public class ButtonSignIn : ButtonAction {
 			{
 				TextScrollPopups.RequestPopup(mNoInternet);
 			}
-			else if(mEmailText.Text.Length > 0 && mPasswordText.Text.Length > 0)
+			else if(mResult == null && mEmailText.Text.Length > 0 && mPasswordText.Text.Length > 0)
 			{
-				// Each increase of the spinner is matched by one decrease when the result
-				// completes in Update.
+				// No new request starts while one is pending, so each increase of the spinner is
+				// matched by one decrease when the result completes in Update.
 				mResult = WebServices.SignIn(mEmailText.Text, mPasswordText.Text);
 				
 				SpinningFootballManager.IncreaseSpinningFootball();
@@ -107,16 +107,19 @@ public class ButtonSignIn : ButtonAction {
 								else
 								{
 									DebugManager.Log("FBMerge:","Invalid facebook session");
+									MenuManager.GoToMenuScreen(mMainMenu);
 								}
 							}
 							else
 							{
 								DebugManager.Log("FBMerge:","EmailInput and _MailToMerge missmatch");
+								MenuManager.GoToMenuScreen(mMainMenu);
 							}
 						}
 						else
 						{
 							DebugManager.Log("FBMerge:","_MailToMerge is empty or null");
+							MenuManager.GoToMenuScreen(mMainMenu);
 						}
 					}
 					else
@@ -159,7 +162,7 @@ public class ButtonSignIn : ButtonAction {
 			{
 				DebugManager.Log("FBMerge:","TimeOut:" + mMergeResult.Error);	
 				
-				// Both choices send the link request again.
+				// Retrying sends the link request again; not retrying goes on to the main menu signed in.
 				ChoicePopups.RequestPopup( new ChoicePopups.ChoicePopupRequest(){
 						A_Choice = UserChouseNotToRetryTimeoutMerge,
 						B_Choice = UserChouseToRetryTimeoutMerge,
@@ -188,10 +191,6 @@ public class ButtonSignIn : ButtonAction {
 	}	
 	void UserChouseNotToRetryTimeoutMerge()
 	{
-		string token = SocialManager.GetFBAccessToken();
-		mMergeResult = WebServices.LinkAccountToFacebook(mEmailText.Text, mPasswordText.Text, token);
-	
-		SpinningFootballManager.IncreaseSpinningFootball();
-		DebugManager.Log("FBMerge:","Did use marge call(retry)");	
+		MenuManager.GoToMenuScreen(mMainMenu);
 	}
 }

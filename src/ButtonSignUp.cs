@@ -31,8 +31,9 @@ public class ButtonSignUp : ButtonAction {
 				return;
 			}
 
-			// Checks run in order and stop at the first failure, so only one popup shows.
-			if(ValidateInfo())
+			// Checks run in order and stop at the first failure, so only one popup shows; no new
+			// request starts while one is pending.
+			if(mResult == null && ValidateInfo())
 			{
 				
 				mResult = WebServices.CreateUser(mEmailText.Text, mPasswordText.Text, mDisplayNameText.Text);
@@ -168,6 +169,10 @@ public class ButtonSignUp : ButtonAction {
 			else if(mResult.Error == "HERPADERNAME")
 			{
 				TextScrollPopups.RequestPopup(mSameDisplayNameAsOtherPlayer);
+			}
+			else
+			{
+				TextScrollPopups.RequestPopup(mNoInternetConnection);
 			}
 			mResult=null;
 		}

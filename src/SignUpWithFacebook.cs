@@ -110,8 +110,8 @@ public class SignUpWithFacebook : MonoBehaviour {
 			return;
 		}
 		
-		// Handlers are subscribed on every login and removed in GetToken or LoginFailed, so each
-		// attempt must reach one of those to avoid duplicate callbacks.
+		// Handlers are subscribed on every login and removed in GetToken, LoginFailed or
+		// ReAuthFailed, so each attempt must reach one of those to avoid duplicate callbacks.
 		FacebookManager.sessionOpenedEvent += GetToken;
 		FacebookManager.loginFailedEvent += LoginFailed; 
 		
@@ -157,7 +157,7 @@ public class SignUpWithFacebook : MonoBehaviour {
 		if(sessionValid &&  Application.internetReachability != NetworkReachability.NotReachable)
 			token														= FacebookAndroid.getAccessToken();
 		
-		if(!string.IsNullOrEmpty(token)) {
+		if(mFacebookRequest == null && !string.IsNullOrEmpty(token)) {
 			//Send web request to create account in web services
 			if(mUpdateInfo) {
 				mFacebookRequest										= WebServices.ChangeAccountInfoFacebook(token);
@@ -174,8 +174,8 @@ public class SignUpWithFacebook : MonoBehaviour {
 			// mFacebookRequest early decreases it itself.
 			SpinningFootballManager.IncreaseSpinningFootball();
 		} else {
-			// A valid session without a token or connection shows no popup and silently ends the
-			// attempt.
+			// A valid session without a token or connection, or with a request still pending, shows
+			// no popup and silently ends the attempt.
 			if(!sessionValid) {
 				TextScrollPopups.RequestPopup(mNotLoggedIn);
 			}
@@ -192,6 +192,8 @@ public class SignUpWithFacebook : MonoBehaviour {
 	private void ReAuthFailed(Prime31.P31Error error) {
 		FacebookManager.reauthorizationSucceededEvent -= ReAuthDone;
 		FacebookManager.reauthorizationFailedEvent -= ReAuthFailed;
+		FacebookManager.sessionOpenedEvent -= GetToken;
+		FacebookManager.loginFailedEvent -= LoginFailed;
 		
 		TextScrollPopups.ScrollTextPopupRequest popupRequest	= new TextScrollPopups.ScrollTextPopupRequest();
 		popupRequest.Small										= mNoAuthority.Small;
