@@ -106,10 +106,23 @@ public static class Moves
 	}
 
 	/// <summary>
+	/// Runs the program against the shared server, with that call answered 3 s late; also returns how often the call was made.
+	/// </summary>
+	public static (string, int) PlayWhereAnAnswerIsLate(string call, params string[] commands)
+	{
+		int[] calls = { 0 };
+		HttpListener relay = Relay(GameRun.Server, call, calls);
+		string output = GameRun.PlayWith(GameRun.NewPrefs(), relay.Prefixes.First().Replace("*", "127.0.0.1"), commands);
+		relay.Stop();
+		return (output, calls[0]);
+	}
+
+	/// <summary>
 	/// A listener (its prefix, with * for the host) that answers that call from the other server and every other request
 	/// from the shared one. It listens on any host name: the game's content requests come through it as a proxy.
+	/// Given a count, it counts that call and answers it 3 s late (holding up the requests after it).
 	/// </summary>
-	static HttpListener Relay(GameServer.Server other, string call)
+	static HttpListener Relay(GameServer.Server other, string call, int[] calls = null)
 	{
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
@@ -125,6 +138,11 @@ public static class Moves
 			{
 				HttpListenerContext asked = await relay.GetContextAsync();
 				string path = asked.Request.Url.AbsolutePath;
+				if(calls != null && path.EndsWith("/api/" + call))
+				{
+					calls[0]++;
+					await Task.Delay(3000);
+				}
 				HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(asked.Request.HttpMethod), (path.EndsWith("/api/" + call) ? other : GameRun.Server).BaseUrl + path.TrimStart('/'));
 				MemoryStream body = new MemoryStream();
 				await asked.Request.InputStream.CopyToAsync(body);
