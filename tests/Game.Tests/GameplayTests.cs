@@ -72,6 +72,9 @@ public class GameplayTests
 		Assert.Equal(2, output.Split('\n').Count(l => l == "+ text: ShotIndicators/Ball1/Current = now"));
 		Assert.Contains(Summary + "Total = 501", output);
 		Assert.Contains("+ text: Menu/_02MainMenu/Credits = 441", output);
+		// A second tap before the late answer buys no second retry.
+		var (late, calls) = PlayWhereAnAnswerIsLate("BuyItems", Join(SignUp(), PlayChallenge, Shot(new[] { Down, Up }), "tap Menu/_08Retry/Retry", "tap Menu/_08Retry/Retry", "wait 4"));
+		Assert.Equal(1, calls);
 	}
 
 	[Fact]

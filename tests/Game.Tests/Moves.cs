@@ -98,9 +98,7 @@ public static class Moves
 	public static string PlayWhereANewerVersionAnswers(string call, params string[] commands)
 	{
 		GameServer.Server newer = GameServer.Server.Start(0, 3);
-		HttpListener relay = Relay(newer, call);
-		string output = GameRun.PlayWith(GameRun.NewPrefs(), relay.Prefixes.First().Replace("*", "127.0.0.1"), commands);
-		relay.Stop();
+		string output = PlayWhereAnotherAnswers(GameRun.NewPrefs(), newer, call, 0, commands).Item1;
 		newer.Stop();
 		return output;
 	}
@@ -110,9 +108,18 @@ public static class Moves
 	/// </summary>
 	public static (string, int) PlayWhereAnAnswerIsLate(string call, params string[] commands)
 	{
+		return PlayWhereAnotherAnswers(GameRun.NewPrefs(), GameRun.Server, call, 3000, commands);
+	}
+
+	/// <summary>
+	/// Runs the program with that prefs file against the shared server, except that one call is answered by the other
+	/// server, that many milliseconds late; also returns how often the call was made.
+	/// </summary>
+	public static (string, int) PlayWhereAnotherAnswers(string prefs, GameServer.Server other, string call, int lateBy, params string[] commands)
+	{
 		int[] calls = { 0 };
-		HttpListener relay = Relay(GameRun.Server, call, calls);
-		string output = GameRun.PlayWith(GameRun.NewPrefs(), relay.Prefixes.First().Replace("*", "127.0.0.1"), commands);
+		HttpListener relay = Relay(other, call, calls, lateBy);
+		string output = GameRun.PlayWith(prefs, relay.Prefixes.First().Replace("*", "127.0.0.1"), commands);
 		relay.Stop();
 		return (output, calls[0]);
 	}
@@ -120,9 +127,9 @@ public static class Moves
 	/// <summary>
 	/// A listener (its prefix, with * for the host) that answers that call from the other server and every other request
 	/// from the shared one. It listens on any host name: the game's content requests come through it as a proxy.
-	/// Given a count, it counts that call and answers it 3 s late (holding up the requests after it).
+	/// It counts that call and answers it that many milliseconds late (holding up the requests after it).
 	/// </summary>
-	static HttpListener Relay(GameServer.Server other, string call, int[] calls = null)
+	static HttpListener Relay(GameServer.Server other, string call, int[] calls, int lateBy)
 	{
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
@@ -138,10 +145,10 @@ public static class Moves
 			{
 				HttpListenerContext asked = await relay.GetContextAsync();
 				string path = asked.Request.Url.AbsolutePath;
-				if(calls != null && path.EndsWith("/api/" + call))
+				if(path.EndsWith("/api/" + call))
 				{
 					calls[0]++;
-					await Task.Delay(3000);
+					await Task.Delay(lateBy);
 				}
 				HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(asked.Request.HttpMethod), (path.EndsWith("/api/" + call) ? other : GameRun.Server).BaseUrl + path.TrimStart('/'));
 				MemoryStream body = new MemoryStream();

@@ -78,6 +78,10 @@ public class ShopAndSocialTests
 		Assert.Contains("\"Cost_7a393b14fabb4b0987f6e7e8f08377a8\":59", stored);
 		Assert.Contains("\"PCost_e8f69666fdc34df2b9a9145e0b7242f1\":100000", stored);
 		Assert.Contains("\"SupporterTitle\":0", stored);
+		// A refresh the server keeps refusing is asked again three times, not without end.
+		GameServer.Server newer = GameServer.Server.Start(0, 3);
+		Assert.Equal(4, Moves.PlayWhereAnotherAnswers(prefs, newer, "GetCredits", 0, "wait 3").Item2);
+		newer.Stop();
 	}
 
 	[Fact]
