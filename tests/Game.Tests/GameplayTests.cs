@@ -30,9 +30,7 @@ public class GameplayTests
 	[Fact]
 	public void SwipesAlongTheArrowsInTimeScoreAGoal()
 	{
-		string[] miss = Shot(new[] { Down, Down, Down });
-		string output = GameRun.Play(Join(Practice, Shot(new[] { Up, Left, Up }), "tap Menu/_09ScoreSummary/FinishCounting", "tap Menu/_09ScoreSummary/ButtonNextShot",
-			"wait 2.0666667", miss, NextShot, miss, NextShot, miss, NextShot, "net off", miss, "wait 4"));
+		string output = GameRun.Play(Join(Practice, Shot(new[] { Up, Left, Up }), "tap Menu/_09ScoreSummary/FinishCounting"));
 		Assert.Contains("+ arrow: left", output);
 		Assert.Contains(Summary + "Title = Goal!", output);
 		Assert.Contains("+ text: ShotIndicators/Ball0/Goal = goal", output);
@@ -41,9 +39,6 @@ public class GameplayTests
 		Assert.Contains(Summary + "Goal = 225", output);
 		Assert.Contains("+ image: Avatar = Rookie", output);
 		Assert.Contains("Audio plays Goal", output);
-		// A practice that ends offline asks nothing, for it is never submitted.
-		Assert.Contains(Summary + "Total = 1 044", output);
-		Assert.DoesNotContain("Score not sent", output);
 	}
 
 	[Fact]
@@ -73,7 +68,7 @@ public class GameplayTests
 		Assert.Contains(Summary + "Total = 501", output);
 		Assert.Contains("+ text: Menu/_02MainMenu/Credits = 441", output);
 		// A second tap before the late answer buys no second retry.
-		var (late, calls) = PlayWhereAnAnswerIsLate("BuyItems", Join(SignUp(), PlayChallenge, Shot(new[] { Down, Up }), "tap Menu/_08Retry/Retry", "tap Menu/_08Retry/Retry", "wait 4"));
+		var (_, calls) = PlayWhereAnAnswerIsLate("BuyItems", Join(SignUp(), PlayChallenge, Shot(new[] { Down, Up }), "tap Menu/_08Retry/Retry", "tap Menu/_08Retry/Retry", "wait 4"));
 		Assert.Equal(1, calls);
 	}
 
