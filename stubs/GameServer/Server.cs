@@ -210,6 +210,8 @@ namespace GameServer
 			}
 			catch (SocketException) { }
 			catch (ObjectDisposedException) { }
+			// Stopped before the loop first listened.
+			catch (InvalidOperationException) { }
 		}
 
 		#region HTTP
