@@ -11,8 +11,9 @@ public class Wallet : MonoBehaviour
 	private static int mPoints;
 	public static int Points { get { return mPoints; } }
 
-	// Failed refreshes in a row that may still be retried.
-	private static int mRetriesLeft = 3;
+	// Failed refreshes in a row that are retried, and how many of those are left.
+	private const int RETRIES = 3;
+	private static int mRetriesLeft = RETRIES;
 
     private static int mFake;
     public static int FakeMoney { get { return mFake; } set { mFake = value; } }
@@ -32,10 +33,10 @@ public class Wallet : MonoBehaviour
 		result.OnCompleteEvent -= UpdateDone;
 		if (!result.Success)
 		{
-			// Auth errors stop the retry; any other failure issues a new request, at most three in a row.
+			// Auth errors stop the retry; any other failure issues a new request, at most RETRIES in a row.
 			if (result.Error == "InvalidTokenId" || result.Error == "IncorrectApiKey" || --mRetriesLeft < 0)
 			{
-				mRetriesLeft = 3;
+				mRetriesLeft = RETRIES;
 				return;
 			}
 			var replaceResult = UpdateRequest();
@@ -51,7 +52,7 @@ public class Wallet : MonoBehaviour
 			return;
 		}
 
-		mRetriesLeft = 3;
+		mRetriesLeft = RETRIES;
 		if (result.Data.ContainsKey("Credits"))
 			mCredits = int.Parse(result.Data["Credits"].ToString());
 		if (result.Data.ContainsKey("Points"))

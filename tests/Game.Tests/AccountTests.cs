@@ -5,6 +5,13 @@ using Xunit;
 
 public class AccountTests
 {
+	/// <summary>A second tap before the late answer started no second request, and the spinner went.</summary>
+	static void OneRequestAndTheSpinnerGoes((string, int) late)
+	{
+		Assert.Equal(1, late.Item2);
+		Assert.Equal("- popup: Popups/SpinningFootball", late.Item1.Split('\n').Last(l => l.EndsWith("popup: Popups/SpinningFootball")));
+	}
+
 	[Fact]
 	public void WithoutServerOrNetworkTheStartOffersOfflinePlay()
 	{
@@ -58,10 +65,7 @@ public class AccountTests
 		Assert.Contains("+ text: Popups/Toast/Message = Here are 500 tokens to get you started.", output);
 		Assert.Contains("+ text: Menu/_02MainMenu/Credits = 500", output);
 		Assert.Contains("+ text: Menu/_02MainMenu/Profile = Profile", output);
-		// A second tap before the late answer starts no second request, and the spinner goes.
-		var (late, calls) = Moves.PlayWhereAnAnswerIsLate("CreateUser", Moves.Join(Moves.SignUp(), "tap Menu/_11SignUp/SignUp", "wait 6"));
-		Assert.Equal(1, calls);
-		Assert.Equal("- popup: Popups/SpinningFootball", late.Split('\n').Last(l => l.EndsWith("popup: Popups/SpinningFootball")));
+		OneRequestAndTheSpinnerGoes(Moves.PlayWhereAnAnswerIsLate("CreateUser", Moves.Join(Moves.SignUp(), "tap Menu/_11SignUp/SignUp", "wait 6")));
 		// Any other failure has its popup too.
 		output = Moves.PlayWhereANewerVersionAnswers("CreateUser", Moves.SignUp());
 		Assert.Contains("+ text: Popups/TextSmall/Text = Please check your internet connection and try again.", output);
@@ -93,9 +97,7 @@ public class AccountTests
 		Assert.Contains("+ text: Popups/TextSmall/Text = Wrong e-mail or password.", output);
 		Assert.Contains("+ text: Menu/_02MainMenu/Credits = 500", output);
 		Assert.Contains("+ text: Menu/_10Profile/Name = " + name, output);
-		var (late, calls) = Moves.PlayWhereAnAnswerIsLate("SignIn", Moves.Join(Moves.SignIn(email), "tap Menu/_12SignIn/SignIn", "wait 6"));
-		Assert.Equal(1, calls);
-		Assert.Equal("- popup: Popups/SpinningFootball", late.Split('\n').Last(l => l.EndsWith("popup: Popups/SpinningFootball")));
+		OneRequestAndTheSpinnerGoes(Moves.PlayWhereAnAnswerIsLate("SignIn", Moves.Join(Moves.SignIn(email), "tap Menu/_12SignIn/SignIn", "wait 6")));
 	}
 
 	[Fact]
@@ -106,10 +108,8 @@ public class AccountTests
 			"tap Menu/_12SignIn/ForgotPassword", Moves.Ok, "type Menu/_12SignIn/Email " + email, "tap Menu/_12SignIn/ForgotPassword");
 		Assert.Contains("+ text: Popups/TextSmall/Text = Please type the e-mail address of your account.", output);
 		Assert.Contains("+ text: Popups/TextSmall/Text = We sent you an e-mail to reset your password.", output);
-		var (late, calls) = Moves.PlayWhereAnAnswerIsLate("ResetPassword", Moves.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/GoSignIn",
-			"type Menu/_12SignIn/Email " + email, "tap Menu/_12SignIn/ForgotPassword", "tap Menu/_12SignIn/ForgotPassword", "wait 6");
-		Assert.Equal(1, calls);
-		Assert.Equal("- popup: Popups/SpinningFootball", late.Split('\n').Last(l => l.EndsWith("popup: Popups/SpinningFootball")));
+		OneRequestAndTheSpinnerGoes(Moves.PlayWhereAnAnswerIsLate("ResetPassword", Moves.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/GoSignIn",
+			"type Menu/_12SignIn/Email " + email, "tap Menu/_12SignIn/ForgotPassword", "tap Menu/_12SignIn/ForgotPassword", "wait 6"));
 	}
 
 	[Fact]
@@ -155,10 +155,8 @@ public class AccountTests
 			Assert.Contains("+ text: Menu/_10Profile/Name = Test User", signIn);
 			Assert.Contains("Open Graph action shootout:join on challenge http://", printed);
 			Assert.Contains("/shootout/challenge/3f1b6c2a8e4d4b9c9a7e5d3c1b0a2f4e", printed);
-			var (late, calls) = Moves.PlayWhereAnAnswerIsLate("SignInWithFacebook", Moves.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/GoSignIn",
-				"tap Menu/_12SignIn/SignInWithFacebook", "tap Menu/_12SignIn/SignInWithFacebook", "wait 6");
-			Assert.Equal(1, calls);
-			Assert.Equal("- popup: Popups/SpinningFootball", late.Split('\n').Last(l => l.EndsWith("popup: Popups/SpinningFootball")));
+			OneRequestAndTheSpinnerGoes(Moves.PlayWhereAnAnswerIsLate("SignInWithFacebook", Moves.Yes, "tap Menu/_02MainMenu/SignUp", "tap Menu/_11SignUp/GoSignIn",
+				"tap Menu/_12SignIn/SignInWithFacebook", "tap Menu/_12SignIn/SignInWithFacebook", "wait 6"));
 		}
 		finally
 		{
