@@ -35,13 +35,13 @@ public class ButtonSelectChallenge : ButtonAction
 	{
 		// Keeps the button state in sync with CanStartSelected every frame, changing it only when
 		// it differs.
-		if(SelectChallengeManager.CanStartSelected && ((UIButton)mButtonControl).controlState == UIButton.CONTROL_STATE.DISABLED)
+		if(SelectChallengeManager.CanStartSelected && mButtonControl.controlState == UIButton.CONTROL_STATE.DISABLED)
 		{
-			((UIButton)mButtonControl).SetControlState(UIButton.CONTROL_STATE.NORMAL);
+			mButtonControl.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 		}
-		else if(!SelectChallengeManager.CanStartSelected && ((UIButton)mButtonControl).controlState != UIButton.CONTROL_STATE.DISABLED)
+		else if(!SelectChallengeManager.CanStartSelected && mButtonControl.controlState != UIButton.CONTROL_STATE.DISABLED)
 		{
-			((UIButton)mButtonControl).SetControlState(UIButton.CONTROL_STATE.DISABLED);
+			mButtonControl.SetControlState(UIButton.CONTROL_STATE.DISABLED);
 		}
 		
 		

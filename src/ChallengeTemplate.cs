@@ -225,7 +225,7 @@ public class ChallengeTemplate : MonoBehaviour
 			// mIsHighest needs a score above 2 and equal to the division's highest within float
 			// precision. Division is non-null here, because with a null Division the score is 0
 			// and the qualifying score is 1, so this branch is never reached.
-			mIsHighest = Mathf.Approximately((float)mapoScore, (float)mData.mRounds[league].Division.mHighestScore) && mapoScore > (float)2;
+			mIsHighest = Mathf.Approximately((float)mapoScore, (float)mData.mRounds[league].Division.mHighestScore) && mapoScore > 2;
 		}
 		mIsFinalLeague = mData.mRounds[league].mType == "Final";
 		bool leagueChange = false;

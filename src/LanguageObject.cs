@@ -7,7 +7,7 @@ public class LanguageObject : MonoBehaviour {
 		string languageID = NeoLanguageManager.GetLanguageCode();
 		for(int i=0;i<trans.Length;i++)
 		{
-			if((Object)trans[i].parent == (Object)transform)
+			if(trans[i].parent == transform)
 			{
 				GameObject go = trans[i].gameObject;
 				go.SetActive( go.name == languageID);

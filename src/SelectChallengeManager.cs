@@ -511,11 +511,11 @@ public class SelectChallengeManager : MonoBehaviour
 		mDots = new GameObject[mChallengeScreens.Length];
 		// Dots are centred on mDotCenter: with 3 dots and a step d, they sit at center - d,
 		// center, center + d.
-		Vector3 vecMin = mDotCenter.position - mDotPosDiff*(float)(mDots.Length-1)/2.0f;
+		Vector3 vecMin = mDotCenter.position - mDotPosDiff*(mDots.Length-1)/2.0f;
 		for(int i=0; i<mDots.Length; i++)
 		{
 			// Instantiate a new dot
-			Vector3 vecDotPos = vecMin + mDotPosDiff*(float)i;
+			Vector3 vecDotPos = vecMin + mDotPosDiff*i;
 			mDots[i] = Instantiate(mDotTemplate, vecDotPos, Quaternion.identity) as GameObject;
 			mDots[i].transform.parent = mDotCenter;
 			ButtonMakeScrollListScrollToItem aScrollButton = mDots[i].GetComponentInChildren<ButtonMakeScrollListScrollToItem>();
@@ -750,7 +750,7 @@ public class SelectChallengeManager : MonoBehaviour
 					UIListItemContainer anItemContainer = mChallengeScreens[aNextIndex].GetComponent<UIListItemContainer>();
 					if(anItemContainer != null)
 					{
-						mChallengeList.ScrollToItem((IUIListObject)anItemContainer, 0.2f);
+						mChallengeList.ScrollToItem(anItemContainer, 0.2f);
 					}
 				}
 			}

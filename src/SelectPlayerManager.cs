@@ -243,7 +243,7 @@ public class SelectPlayerManager : MonoBehaviour
 
         // This centres the row of dots on mDotCenter. With 5 dots the first one sits at center - 2
         // * diff and the last at center + 2 * diff.
-        Vector3 currentDotPos = mDotCenter.position - mDotPosDiff * ((float)(mDots.Length - 1) / 2.0f);
+        Vector3 currentDotPos = mDotCenter.position - mDotPosDiff * ((mDots.Length - 1) / 2.0f);
 
         for (int i = 0; i < mDots.Length; ++i)
         {
