@@ -282,10 +282,9 @@ public class BoostPlayerManager : MonoBehaviour {
 
 		if (num > 0) {
 			//check tokens
-			bool enough = false;
 			// This balance check is local to the client; the server still receives expectCost for
 			// the purchase.
-			enough = Wallet.Credits >= num;
+			bool enough = Wallet.Credits >= num;
 			if (enough) {
 				List<string> items = new List<string>(5);
 				if (mEDchosen) items.Add("f8b8c525018745ccbccc1db9598913a6");

@@ -92,9 +92,7 @@ public class ButtonSignIn : ButtonAction {
 							if(mEmailText.Text == SignUpWithFacebook.EMailToMerge)
 							{
 								DebugManager.Log("mEmailText.Text == SignUpWithFacebook.EMailToMerge");
-								bool isConnected = false;
-								
-								isConnected = FacebookAndroid.isSessionValid();
+								bool isConnected = FacebookAndroid.isSessionValid();
 								
 								if(isConnected)
 								{

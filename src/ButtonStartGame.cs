@@ -58,8 +58,7 @@ public class ButtonStartGame : ButtonAction {
 		// accepted.
 		if(mWebRequest.Data["Form"].GetType() == typeof(long))
 		{
-			long form = (long)mWebRequest.Data["Form"];
-			WebServiceParameters.Form = form;
+			WebServiceParameters.Form = (long)mWebRequest.Data["Form"];
 		}
 		else{
 			WebServiceParameters.Form = (double)mWebRequest.Data["Form"];

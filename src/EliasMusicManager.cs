@@ -86,9 +86,7 @@ public class EliasMusicManager : MonoBehaviour
 		
 		GameObject obj = Local.mAudioSourcePool.GetObj();
 		
-		AudioSource source  = null;
-		
-		source = obj.GetComponent<AudioSource>();
+		AudioSource source = obj.GetComponent<AudioSource>();
 		
 		// The pooled object must carry an AudioSource; without one it goes straight back to the
 		// pool and nothing plays.
@@ -159,9 +157,7 @@ public class EliasMusicManager : MonoBehaviour
 		
 		GameObject obj = Local.mAudioSourcePool.GetObj();
 		
-		AudioSource source  = null;
-		
-		source = obj.GetComponent<AudioSource>();
+		AudioSource source = obj.GetComponent<AudioSource>();
 		
 		if (source == null)
 		{
@@ -229,9 +225,7 @@ public class EliasMusicManager : MonoBehaviour
 		
 		GameObject obj = Local.mAudioSourcePool.GetObj();
 		
-		AudioSource source  = null;
-		
-		source = obj.GetComponent<AudioSource>();
+		AudioSource source = obj.GetComponent<AudioSource>();
 
 		
 		if (source == null){

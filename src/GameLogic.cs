@@ -283,11 +283,9 @@ public class GameLogic : MonoBehaviour
 
 	public static void SessionDone()
 	{
-		double score = LikeServerScoreCalculator.EndSession();
-		mScore = score;
+		mScore = LikeServerScoreCalculator.EndSession();
 		
-		SessionResult result = LikeServerScoreCalculator.GetResult();
-		mSessionResult = result;
+		mSessionResult = LikeServerScoreCalculator.GetResult();
 
 		// don't validate a score unless you have scored a hit
 		if (mSessionResult.mShots != null && mSessionResult.mShots[0] != null && mScore > 0)

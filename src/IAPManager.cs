@@ -273,22 +273,20 @@ public class IAPManager : MonoBehaviour {
             
         }
         
-        GoogleSkuInfo[] array = skus.ToArray();
-        
         GetTokensManager.GSKUplus[] slist = new GetTokensManager.GSKUplus[0];
         
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < skus.Count; i++)
         {
 
             GetTokensManager.GSKUplus toAdd = new GetTokensManager.GSKUplus();
-            toAdd.gsku = array[i];
+            toAdd.gsku = skus[i];
 
 
             bool disabled = false;
             
             foreach (MarketItem p in plist)
             {
-                if (p.MarketID == array[i].productId)
+                if (p.MarketID == skus[i].productId)
                 {
                     if (p.Disabled)
                     {

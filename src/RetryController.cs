@@ -69,9 +69,7 @@ public class RetryController : MonoBehaviour {
 		if (mRetryResult != null) return;
 		//check tokens
 		
-		bool enough = false;
-		
-		enough = Wallet.Credits >= mCost;
+		bool enough = Wallet.Credits >= mCost;
 		
 		if (enough) {
 			List<string> items = new List<string>(1);

@@ -118,8 +118,7 @@ public class SignUpWithFacebook : MonoBehaviour {
 		// With an open session only permissions it lacks are requested again; with none granted it
 		// goes straight to the token.
 		if(FacebookAndroid.isSessionValid()) {
-			System.Collections.Generic.List<object> permissions		= null;
-			permissions 											= FacebookAndroid.getSessionPermissions();
+			System.Collections.Generic.List<object> permissions		= FacebookAndroid.getSessionPermissions();
 			
 			bool didRequestStrings									= false;
 			string[] reRequestPermissions							= new string[0];
@@ -146,11 +145,10 @@ public class SignUpWithFacebook : MonoBehaviour {
 	}
 	
 	private void GetToken() {
-		bool sessionValid												= false;
 		FacebookManager.sessionOpenedEvent -= GetToken;
 		FacebookManager.loginFailedEvent -= LoginFailed;
 		
-		sessionValid													= FacebookAndroid.isSessionValid();
+		bool sessionValid												= FacebookAndroid.isSessionValid();
 
 		string token													= string.Empty;
 		// No token is fetched offline, so no web request starts and the spinner is not increased.

@@ -48,11 +48,10 @@ public class SocialManager : MonoBehaviour
 			if (PlayerPrefs.HasKey("PermissionsRequested"))
 			{
 				List<object> loaded = MiniJSON.Json.Deserialize(PlayerPrefs.GetString("PermissionsRequested")) as List<object>;
-				object[] temp1 = loaded.ToArray();
-				string[] permission = new string[temp1.Length];
+				string[] permission = new string[loaded.Count];
 				
 				for (int i = 0; i < permission.Length; i++) {
-					permission[i] = temp1[i].ToString();
+					permission[i] = loaded[i].ToString();
 				}
 				return permission;
 			}
@@ -350,7 +349,7 @@ public class SocialManager : MonoBehaviour
 			}
 			
 			var form = new WWWForm();
-			var w = new WWW("https://graph.facebook.com/" + waitingOGcalls[i].path, form);
+			new WWW("https://graph.facebook.com/" + waitingOGcalls[i].path, form);
 		}
 		
 		waitingOGcalls = new WaitingOG[0];
@@ -406,14 +405,11 @@ public class SocialManager : MonoBehaviour
 	
 	public static bool OpenGraphAction(string typeOfAction, string typeOfObject, string objectURL, string optionalParameters, Action afterPostingAction)
 	{
-		bool isSessionValid = false;
-		
-		isSessionValid = FacebookAndroid.isSessionValid();
+		bool isSessionValid = FacebookAndroid.isSessionValid();
 		
 		if (isSessionValid && Application.internetReachability != NetworkReachability.NotReachable)
 		{
-			string accessToken = "no_token";
-			accessToken = FacebookAndroid.getAccessToken();
+			string accessToken = FacebookAndroid.getAccessToken();
 		
 			// The token and optionalParameters go straight into the query; optionalParameters must
 			// start with "&" to form a valid query.
@@ -424,7 +420,7 @@ public class SocialManager : MonoBehaviour
 			if (UpdatePermissions())
 			{
 				var form = new WWWForm();
-				var w = new WWW("https://graph.facebook.com/" + path, form);
+				new WWW("https://graph.facebook.com/" + path, form);
 				if (afterPostingAction != null)
 				{
 					afterPostingAction();
@@ -452,14 +448,11 @@ public class SocialManager : MonoBehaviour
 	/// </summary>
 	private static bool UpdatePermissions()
 	{
-		bool isSessionValid = false;
-		
-		isSessionValid = FacebookAndroid.isSessionValid();
+		bool isSessionValid = FacebookAndroid.isSessionValid();
 		
 		if (isSessionValid && Application.internetReachability != NetworkReachability.NotReachable)
 		{
-			List<object> accessPermissions = null;
-			accessPermissions = FacebookAndroid.getSessionPermissions();
+			List<object> accessPermissions = FacebookAndroid.getSessionPermissions();
 			
 			bool needToUpdate = false;
 			string[] temp = new string[0];

@@ -83,10 +83,9 @@ public class SplashManager : MonoBehaviour {
 		SupporterTitleHandler.UpdateRequest();
 		PriceManager.UpdatePrices();
 		MenuManager.ShowOnLoadScreen(mMainMenuID); //TIME TO PLAY FOOTBALL
-		bool isValid = false;
 		// Facebook sign-in runs again only when the saved login flag is set but the session is no
 		// longer valid.
-		isValid = FacebookAndroid.isSessionValid();
+		bool isValid = FacebookAndroid.isSessionValid();
 		//runs a supplementary facebook log-in 
 		if(WebServiceParameters.LoggedInWithFacebook && !isValid)
 			SignUpWithFacebook.SignIn();

@@ -73,8 +73,7 @@ public class SupporterTitleHandler
 	/// </summary>
 	private static void BuildTitleArray()
 	{
-		int num = 15;
-		mSupporterTitles = new SupporterTitle[num];
+		mSupporterTitles = new SupporterTitle[15];
 		int index = 0;
 		mSupporterTitles[index++] = new SupporterTitle("PROFILE_SUPPORTER_TITLE_0", 0);
 		mSupporterTitles[index++] = new SupporterTitle("PROFILE_SUPPORTER_TITLE_1", 100);
