@@ -15,19 +15,19 @@ public class BoostPlayerButton
     /// <summary>
     /// 0 shows mNotSelected, 1 shows mSelected and 2 shows mGrey. Any other value hides all three.
     /// </summary>
-    public void Switch(int swiss)
+    public void Switch(int state)
     {
         if (mNotSelected != null)
         {
-            ActiveRecursively.Set(mNotSelected, swiss == 0 ? true : false);
+            ActiveRecursively.Set(mNotSelected, state == 0 ? true : false);
         }
         if (mSelected != null)
         {
-            ActiveRecursively.Set(mSelected, swiss == 1 ? true : false);
+            ActiveRecursively.Set(mSelected, state == 1 ? true : false);
         }
         if (mGrey != null)
         {
-            ActiveRecursively.Set(mGrey, swiss == 2 ? true : false);
+            ActiveRecursively.Set(mGrey, state == 2 ? true : false);
         }
     }
 }

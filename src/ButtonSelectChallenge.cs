@@ -68,14 +68,14 @@ public class ButtonSelectChallenge : ButtonAction
 
 			BoostPlayerManager.TmpSessionID=(string)mStartResult.Data["SessionId"];
 
-			List<object> l = mStartResult.Data["ActiveItems"] as List<object>;
+			List<object> activeItems = mStartResult.Data["ActiveItems"] as List<object>;
 			// A missing or non-list ActiveItems is treated as none.
-			if(l==null)
-				l = new List<object>(0);
+			if(activeItems==null)
+				activeItems = new List<object>(0);
 
-			List<string> items = new List<string>(l.Count);
+			List<string> items = new List<string>(activeItems.Count);
 
-			foreach(object it in l)
+			foreach(object it in activeItems)
 			{
 				items.Add(it.ToString());
 			}
@@ -163,8 +163,8 @@ public class ButtonSelectChallenge : ButtonAction
 				SelectChallengeManager.CurrentlySelectedChallengeName = ch.mChallengeTitle.Text;
 				// League index 0 to 3 maps to Qualifying through Final; any other value leaves
 				// CurrentLeague unchanged.
-				int cch = ch.FindCurrentLeague();
-				switch (cch) {
+				int currentLeague = ch.FindCurrentLeague();
+				switch (currentLeague) {
 				case 0:
 					SelectChallengeManager.CurrentLeague = League.Qualifying;
 					break;

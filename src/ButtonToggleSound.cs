@@ -9,13 +9,13 @@ public class ButtonToggleSound : ButtonAction {
 		if(ptr.evt == mEvent && ptr.targetObj == mButton)
 		{
 			// Muting is applied when music is on, so one tap flips both music and sound effects.
-			bool val = EliasMusicManager.MusicEnabled;
+			bool mute = EliasMusicManager.MusicEnabled;
 			
-			EliasMusicManager.MuteMusic(val);
-			SoundManager.Mute = val;
+			EliasMusicManager.MuteMusic(mute);
+			SoundManager.Mute = mute;
 			
 			
-			if(val)
+			if(mute)
 			{
 				if(mOFF != null)
 					mOFF.Play();	

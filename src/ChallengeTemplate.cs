@@ -217,15 +217,15 @@ public class ChallengeTemplate : MonoBehaviour
 		{
 			qual = mData.mRounds[league].Division.mQualifyingScore.Score;
 		}
-		double mapoScore = mData.mRounds[league].Division != null ? mData.mRounds[league].Division.mOwnScore : 0;
+		double ownScore = mData.mRounds[league].Division != null ? mData.mRounds[league].Division.mOwnScore : 0;
 		mQualified = mIsHighest = false;
-		if(mapoScore >= qual)
+		if(ownScore >= qual)
 		{
 			mQualified = true;
 			// mIsHighest needs a score above 2 and equal to the division's highest within float
 			// precision. Division is non-null here, because with a null Division the score is 0
 			// and the qualifying score is 1, so this branch is never reached.
-			mIsHighest = Mathf.Approximately((float)mapoScore, (float)mData.mRounds[league].Division.mHighestScore) && mapoScore > 2;
+			mIsHighest = Mathf.Approximately((float)ownScore, (float)mData.mRounds[league].Division.mHighestScore) && ownScore > 2;
 		}
 		mIsFinalLeague = mData.mRounds[league].mType == "Final";
 		bool leagueChange = false;
@@ -562,12 +562,12 @@ public class ChallengeTemplate : MonoBehaviour
 			mShareButton.SetActive(league == currentLeague && !mIsHallOfFame);
 			mBestScore.Text = NumberStringFormat.Format((int)Math.Floor(mData.mRounds[league].Division.mOwnScore));
 			mBestScoreName.Text = WebServiceParameters.DisplayName;
-			double quala = div != null ? (div.mQualifyingScore != null ?  div.mQualifyingScore.Score : 1) : 1;
-			double mappedScore = mData.mRounds[league].Division != null ? mData.mRounds[league].Division.mOwnScore : 0;
+			double qualifyingScore = div != null ? (div.mQualifyingScore != null ?  div.mQualifyingScore.Score : 1) : 1;
+			double ownScore = mData.mRounds[league].Division != null ? mData.mRounds[league].Division.mOwnScore : 0;
 			// The threshold is floored before dividing. For example, a score of 45 against a
 			// qualifying score of 60.7 gives 45/60 = 0.75, which shows as "75%". perCent is 1 or
 			// more once the player meets the floored threshold.
-			double perCent = quala > 0 ? mappedScore / Math.Floor(quala) : 1;
+			double perCent = qualifyingScore > 0 ? ownScore / Math.Floor(qualifyingScore) : 1;
 			if(perCent < 1)
 			{
 				mBestScoreSlider.gameObject.SetActive(true);

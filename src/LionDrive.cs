@@ -15,9 +15,9 @@ public class LionDrive : MonoBehaviour {
 
     void OnGUI()
     {
-        float butwid = Screen.width / 7f;
-        float buthig = Screen.height / 10f;
-        if (GUI.Button(new Rect(Screen.width - butwid, 100f, butwid, buthig), "Log Out"))
+        float buttonWidth = Screen.width / 7f;
+        float buttonHeight = Screen.height / 10f;
+        if (GUI.Button(new Rect(Screen.width - buttonWidth, 100f, buttonWidth, buttonHeight), "Log Out"))
         {
             WebServiceParameters.TokenID = string.Empty;
             WebServiceParameters.LoggedInWithFacebook = false;

@@ -19,7 +19,7 @@ public class LolPool : MonoBehaviour
 	
 	public GameObject mObjectTemplate;
 	public int defaultAmount = 10;
-	private PoolObject[] cats;
+	private PoolObject[] poolObjects;
 	
 	private bool stayAlive = false;
 	
@@ -33,13 +33,13 @@ public class LolPool : MonoBehaviour
 		DontDestroyOnLoad(this.gameObject);
 		
 		//If have pools, keep that alive too
-		if (cats != null)
+		if (poolObjects != null)
 		{
-			for (int i = 0; i < cats.Length; i++)
+			for (int i = 0; i < poolObjects.Length; i++)
 			{
-				if (cats[i].obj != null)
+				if (poolObjects[i].obj != null)
 				{
-					DontDestroyOnLoad(cats[i].obj);
+					DontDestroyOnLoad(poolObjects[i].obj);
 				}
 			}
 		}
@@ -47,13 +47,13 @@ public class LolPool : MonoBehaviour
 	
 	public void Vanish()
 	{
-		if (cats != null)
+		if (poolObjects != null)
 		{
-			for (int i = 0; i < cats.Length; i++)
+			for (int i = 0; i < poolObjects.Length; i++)
 			{
-				if (cats[i].obj != null)
+				if (poolObjects[i].obj != null)
 				{
-					Destroy(cats[i].obj);
+					Destroy(poolObjects[i].obj);
 				}
 			}
 		}
@@ -72,29 +72,29 @@ public class LolPool : MonoBehaviour
 	/// </summary>
 	public void Reset()
 	{
-		if (cats != null)
+		if (poolObjects != null)
 		{
-			for (int i = 0; i < cats.Length; i++)
+			for (int i = 0; i < poolObjects.Length; i++)
 			{
-				if (cats[i].obj != null)
+				if (poolObjects[i].obj != null)
 				{
-					Destroy(cats[i].obj);
+					Destroy(poolObjects[i].obj);
 				}
 			}
 		}
 		
-		cats = new PoolObject[defaultAmount];
+		poolObjects = new PoolObject[defaultAmount];
 		for (int i = 0; i < defaultAmount; i++)
 		{
-			cats[i] = new PoolObject();
-			cats[i].available = true;
-			cats[i].obj = Instantiate(mObjectTemplate,Vector3.zero, Quaternion.identity) as GameObject;
-			ActiveRecursively.Set(cats[i].obj, false);
-			cats[i].obj.transform.parent = this.transform;
+			poolObjects[i] = new PoolObject();
+			poolObjects[i].available = true;
+			poolObjects[i].obj = Instantiate(mObjectTemplate,Vector3.zero, Quaternion.identity) as GameObject;
+			ActiveRecursively.Set(poolObjects[i].obj, false);
+			poolObjects[i].obj.transform.parent = this.transform;
 			
 			//If should stay alive, make sure we set this on!
 			if (stayAlive)
-				DontDestroyOnLoad(cats[i].obj);
+				DontDestroyOnLoad(poolObjects[i].obj);
 			
 		}
 	}
@@ -105,12 +105,12 @@ public class LolPool : MonoBehaviour
 	/// </summary>
 	public GameObject GetObj()
 	{
-		for (int i = 0; i < cats.Length; i++)
+		for (int i = 0; i < poolObjects.Length; i++)
 		{
-			if (cats[i].available)
+			if (poolObjects[i].available)
 			{
-				cats[i].available = false;					
-						return cats[i].obj;
+				poolObjects[i].available = false;					
+						return poolObjects[i].obj;
 			}
 		}
 
@@ -125,28 +125,28 @@ public class LolPool : MonoBehaviour
 		if (stayAlive)
 			DontDestroyOnLoad(poolObj.obj);
 		
-		ArrayHelper.AddObjectToArray(poolObj, cats, out cats);
+		ArrayHelper.AddObjectToArray(poolObj, poolObjects, out poolObjects);
 		
 		return poolObj.obj;
 	}
 	
-	public void ReleaseObj(GameObject cat)
+	public void ReleaseObj(GameObject obj)
 	{
 		bool cleanUp = false;
 		
-		for (int i = 0; i < cats.Length; i++)
+		for (int i = 0; i < poolObjects.Length; i++)
 		{
-			if (cats[i].obj == cat)
+			if (poolObjects[i].obj == obj)
 			{
-				ActiveRecursively.Set(cats[i].obj, false);
-				cats[i].available = true;
+				ActiveRecursively.Set(poolObjects[i].obj, false);
+				poolObjects[i].available = true;
 				
 				// Once the pool is above defaultAmount, a released object is destroyed and removed
 				// instead of kept, shrinking the pool back.
-				if (cats.Length > defaultAmount)
+				if (poolObjects.Length > defaultAmount)
 				{
-					Destroy(cats[i].obj);
-					ArrayHelper.RemoveIndexFromArray(i, cats, out cats);
+					Destroy(poolObjects[i].obj);
+					ArrayHelper.RemoveIndexFromArray(i, poolObjects, out poolObjects);
 					cleanUp  = true;
 				}
 				return;
@@ -160,12 +160,12 @@ public class LolPool : MonoBehaviour
 	
 	private void CleanUp()
 	{
-		for (int i = 0; i < cats.Length; )
+		for (int i = 0; i < poolObjects.Length; )
 		{
-			if (!cats[i].available)
+			if (!poolObjects[i].available)
 			{
-				Destroy(cats[i].obj);
-				ArrayHelper.RemoveIndexFromArray(i, cats, out cats);
+				Destroy(poolObjects[i].obj);
+				ArrayHelper.RemoveIndexFromArray(i, poolObjects, out poolObjects);
 			} else 
 				i++;
 		}
@@ -175,10 +175,10 @@ public class LolPool : MonoBehaviour
 	{
 		if (resistReleaseAll == false)
 		{
-			for (int i = 0; i < cats.Length; i++)
+			for (int i = 0; i < poolObjects.Length; i++)
 			{
-				ActiveRecursively.Set(cats[i].obj, false);
-				cats[i].available = true;
+				ActiveRecursively.Set(poolObjects[i].obj, false);
+				poolObjects[i].available = true;
 			}
 		}
 

@@ -31,20 +31,20 @@ public class ProfileMenuManager : MonoBehaviour {
 			for ( int i = 0; i < mHighScores.Length; i++ ) {					
 				mHighScores[i] = new ScoreListHolder();				
 			}			
-			SpriteText[] temp = mScoreRoot.GetComponentsInChildren<SpriteText>();			
+			SpriteText[] rowTexts = mScoreRoot.GetComponentsInChildren<SpriteText>();			
 			for ( int i = 0; i < 10; i++ ) {				
 				// The digits left after "Score" is removed from the child name give the row:
 				// "Score3" goes to row 3. Each root needs at least 10 children named "Score0" to
 				// "Score9", or this throws.
-				mHighScores[int.Parse(temp[i].name.Replace("Score", string.Empty))].mScore = temp[i];	
+				mHighScores[int.Parse(rowTexts[i].name.Replace("Score", string.Empty))].mScore = rowTexts[i];	
 			}
-			temp = mCompetitionNameRoot.GetComponentsInChildren<SpriteText>();
+			rowTexts = mCompetitionNameRoot.GetComponentsInChildren<SpriteText>();
 			for ( int i = 0; i < 10; i++ ) {				
-				mHighScores[int.Parse(temp[i].name.Replace("Score", string.Empty))].mCompetitionName = temp[i];	
+				mHighScores[int.Parse(rowTexts[i].name.Replace("Score", string.Empty))].mCompetitionName = rowTexts[i];	
 			}
-			temp = mDateRoot.GetComponentsInChildren<SpriteText>();
+			rowTexts = mDateRoot.GetComponentsInChildren<SpriteText>();
 			for ( int i = 0; i < 10; i++ ) {				
-				mHighScores[int.Parse(temp[i].name.Replace("Score", string.Empty))].mDate = temp[i];	
+				mHighScores[int.Parse(rowTexts[i].name.Replace("Score", string.Empty))].mDate = rowTexts[i];	
 			}			
 		}
 		if ( string.IsNullOrEmpty(WebServiceParameters.TokenID) ) {

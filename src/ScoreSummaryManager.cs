@@ -256,8 +256,8 @@ public class ScoreSummaryManager : MonoBehaviour
 		// Floors each part on its own, as the screen shows them, to compare against the floored
 		// total, e.g. parts 10.6 + 20.6 floor to 30 while 31.2 floors to 31, so the correction is
 		// 1.
-		double railDifference				= Math.Floor(Math.Floor(PreviousShotsScore()) +Math.Floor(config.powerScore) +Math.Floor(config.precisionScore) +Math.Floor(config.goalScore) +Math.Floor(config.showFormBonus));
-		ADD_FOR_CORRECT_TOTAL				= Math.Floor(TotalScore()) -railDifference;
+		double flooredPartsSum				= Math.Floor(Math.Floor(PreviousShotsScore()) +Math.Floor(config.powerScore) +Math.Floor(config.precisionScore) +Math.Floor(config.goalScore) +Math.Floor(config.showFormBonus));
+		ADD_FOR_CORRECT_TOTAL				= Math.Floor(TotalScore()) -flooredPartsSum;
 		
 		// When all parts floor to zero or less, no correction is added, so a missed shot shows 0
 		// power rather than the rounding remainder.

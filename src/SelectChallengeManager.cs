@@ -101,8 +101,8 @@ public class SelectChallengeManager : MonoBehaviour
 	}
 	
 	// Update is called once per frame
-	private Ray roy;
-	private RaycastHit ungh;
+	private Ray mRay;
+	private RaycastHit mHit;
 	void Update () 
 	{
 		// first make sure we have challenges
@@ -763,10 +763,10 @@ public class SelectChallengeManager : MonoBehaviour
 	{
 		// game start code
 		int aMinIndex									= GetSelectedChallengeIndex();
-		ChallengeTemplate aCase 						= GetSelectedChallenge();
-		// aCase is null when nothing is selected. Any state other than CAN_UNLOCK, or too few
+		ChallengeTemplate aTemplate 						= GetSelectedChallenge();
+		// aTemplate is null when nothing is selected. Any state other than CAN_UNLOCK, or too few
 		// credits, opens the get-credits screen instead of buying.
-		if(aCase.mAvailability == ChallengeAvailability.CAN_UNLOCK && Wallet.Credits >= aCase.mCost)
+		if(aTemplate.mAvailability == ChallengeAvailability.CAN_UNLOCK && Wallet.Credits >= aTemplate.mCost)
 		{
 			List<string> items 				= new List<string>();
 			// The purchase is for the challenge's first prerequisite item, so mPrerequisites must
@@ -778,7 +778,7 @@ public class SelectChallengeManager : MonoBehaviour
 			mChallengeBeingBought			= mChallenges[aMinIndex];
 			Debug.Log("Request purchase of item: " + mChallengeBeingBought.mPrerequisites[0]);
 			
-			WebServices.BuyItems(BoostPlayerManager.TmpSessionID, items, aCase.mCost).OnCompleteEvent = BuyChallengeRequestDone;
+			WebServices.BuyItems(BoostPlayerManager.TmpSessionID, items, aTemplate.mCost).OnCompleteEvent = BuyChallengeRequestDone;
 			// Every increase here is matched by one decrease at the start of
 			// BuyChallengeRequestDone, whether the request succeeded or failed.
 			SpinningFootballManager.IncreaseSpinningFootball();

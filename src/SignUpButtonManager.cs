@@ -6,25 +6,25 @@ public class SignUpButtonManager : MonoBehaviour {
     public GameObject ProfileButton;
     public GameObject GoOnlineButton;
 
-    bool rarrrg;
+    bool mRefreshNextFrame;
 
     /// <summary>
     /// The refresh runs on enable and once more on the next frame, picking up online state or token
     /// changes made in the same frame.
     /// </summary>
     void OnEnable() {
-        URGH();
-        rarrrg = true;
+        RefreshButtons();
+        mRefreshNextFrame = true;
     }
 
     void Update() {
-        if(rarrrg) {
-            URGH();
-            rarrrg = false;
+        if(mRefreshNextFrame) {
+            RefreshButtons();
+            mRefreshNextFrame = false;
         }
     }
 
-    public void URGH() {
+    public void RefreshButtons() {
         // Offline shows only Go Online; online shows Profile with a token and Sign Up without one.
         if(WebServiceParameters.Online) {
             if(!string.IsNullOrEmpty(WebServiceParameters.TokenID)) {

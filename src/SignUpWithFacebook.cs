@@ -120,17 +120,17 @@ public class SignUpWithFacebook : MonoBehaviour {
 		if(FacebookAndroid.isSessionValid()) {
 			System.Collections.Generic.List<object> permissions		= FacebookAndroid.getSessionPermissions();
 			
-			bool didRequestStrings									= false;
+			bool lacksPermissions									= false;
 			string[] reRequestPermissions							= new string[0];
 			for(int i = 0; i < mDesiredReadPermissions.Length; i++) {
 				// Assumes a valid session returns a non-null permission list.
 				if(!permissions.Contains(mDesiredReadPermissions[i])) {
-					didRequestStrings = true;
+					lacksPermissions = true;
 					ArrayHelper.AddObjectToArray<string>(mDesiredReadPermissions[i], reRequestPermissions, out reRequestPermissions);
 				}
 			}
 			
-			if(didRequestStrings) {
+			if(lacksPermissions) {
 				FacebookManager.reauthorizationSucceededEvent += ReAuthDone;
 				FacebookManager.reauthorizationFailedEvent += ReAuthFailed;
 				FacebookAndroid.reauthorizeWithReadPermissions(reRequestPermissions);

@@ -390,7 +390,7 @@ public class SocialManager : MonoBehaviour
 		if (FacebookAndroid.isSessionValid())
 		{	
 			// optional must hold "name" and "caption" keys or the lookups throw.
-			Facebook.instance.postMessageWithLinkAndLinkToImage(message, link, optional["name"], imagePath, optional["caption"], (bip, bop) => {
+			Facebook.instance.postMessageWithLinkAndLinkToImage(message, link, optional["name"], imagePath, optional["caption"], (error, result) => {
 			});
 		}
 		else 
@@ -455,7 +455,7 @@ public class SocialManager : MonoBehaviour
 			List<object> accessPermissions = FacebookAndroid.getSessionPermissions();
 			
 			bool needToUpdate = false;
-			string[] temp = new string[0];
+			string[] missingPermissions = new string[0];
 			// Permissions asked for earlier and declined are not asked again, so a refused
 			// permission counts as handled.
 			string[] alreadyRequested = PermissionsRequested;
@@ -474,21 +474,21 @@ public class SocialManager : MonoBehaviour
 					!ArrayHelper.ArrayContains(Local.mDesiredPublishPermissions[i], alreadyRequested))
 				{
 					needToUpdate = true;
-					ArrayHelper.AddObjectToArray(Local.mDesiredPublishPermissions[i], temp, out temp);
+					ArrayHelper.AddObjectToArray(Local.mDesiredPublishPermissions[i], missingPermissions, out missingPermissions);
 				}
 			}
 			
 			if (needToUpdate)
 			{	
 				//add already requested to already requested to make sure no double
-				for (int i = 0; i < temp.Length; i++) {
-					ArrayHelper.AddObjectToArray(temp[i], alreadyRequested, out alreadyRequested);
+				for (int i = 0; i < missingPermissions.Length; i++) {
+					ArrayHelper.AddObjectToArray(missingPermissions[i], alreadyRequested, out alreadyRequested);
 				}
 				
 				//store permissions ALREADY requested
 				PermissionsRequested = alreadyRequested;
 				
-				FacebookAndroid.reauthorizeWithPublishPermissions(temp, FacebookSessionDefaultAudience.Friends);
+				FacebookAndroid.reauthorizeWithPublishPermissions(missingPermissions, FacebookSessionDefaultAudience.Friends);
 				
 				return false;
 			}

@@ -128,11 +128,11 @@ public class SupporterTitleHandler
 					NeoLanguageManager.Get("TOAST_NEW_TITLE_DESC") +
 						" " + Titles[CurrentTitle].mName + "!");
 
-					string USELESS = "STH_N";
+					string shareid = "STH_N";
 					var additionalValues = new Dictionary<string, string>();
 					additionalValues.Add("<supporter title>", Titles[CurrentTitle].mName);
 					additionalValues.Add("<supporter title index>", CurrentTitle.ToString());
-					SocialManager.ShareOnFacebook(USELESS, additionalValues);
+					SocialManager.ShareOnFacebook(shareid, additionalValues);
 				});
 		} //if we gained a level                                                        
 	}

@@ -44,12 +44,12 @@ public class SwipeFeedbackHandler : MonoBehaviour {
 		// timer, so effects only keep going while this keeps being called.
 		Vector3 curPos = mCam.ScreenToWorldPoint(Input.mousePosition); //screenToWorldPoint converts raw screen coordinates to 3d game coordinates
 		curPos.z = 0; //well at least it works on xy plane
-		Vector3 temp = curPos - mTrans.position; //so we can make a direction vector
+		Vector3 direction = curPos - mTrans.position; //so we can make a direction vector
 		mTrans.position = curPos; //move the ol corsss
 		// Skipping a zero move avoids LookRotation on a zero vector, which would snap the
 		// rotation.
-		if(temp.sqrMagnitude > 0) //as long as we're not just standing still
-			mTrans.rotation = Quaternion.LookRotation(temp, Vector3.back); //rotate yo! head back towards outside the screen, since we wanna shoot the particles in that direction
+		if(direction.sqrMagnitude > 0) //as long as we're not just standing still
+			mTrans.rotation = Quaternion.LookRotation(direction, Vector3.back); //rotate yo! head back towards outside the screen, since we wanna shoot the particles in that direction
 		// The timer is zero or below only after the trail has run out, so the swipe sound plays
 		// once per swipe, not per frame.
 		if(mGotInput <= 0 && mSwipeStart != null) //if the player just started swiping
