@@ -228,20 +228,20 @@ public class BoostPlayerManager : MonoBehaviour {
 			}
 		}
 
-		int num = 0;
-		num += mEDchosen ? mEDCost : 0;
-		num += mEBchosen ? mEBCost : 0;
-		num += mCSchosen ? mCSCost : 0;
-		num += mCLchosen ? mCLCost : 0;
+		int totalCost = 0;
+		totalCost += mEDchosen ? mEDCost : 0;
+		totalCost += mEBchosen ? mEBCost : 0;
+		totalCost += mCSchosen ? mCSCost : 0;
+		totalCost += mCLchosen ? mCLCost : 0;
 		// Worked example: with Form 0.3 the multiplier is CeilToInt(0.7 * 5) = 4, so match
 		// training costs 4 * mMTCost. With Form 1 it is 0. Play uses the same formula, which keeps
 		// the shown total and the charged total equal.
-		num += mMTchosen ? mMTCost * Mathf.CeilToInt((1 - ((float)WebServiceParameters.Form)) * numberOfStepsInForm) : 0;
+		totalCost += mMTchosen ? mMTCost * Mathf.CeilToInt((1 - ((float)WebServiceParameters.Form)) * numberOfStepsInForm) : 0;
 		
-		if (num > 0) {
+		if (totalCost > 0) {
 			ActiveRecursively.Set(mNoBonusPlay, false);
 			ActiveRecursively.Set(mBonusPlay, true);
-			mBuyCost.Text = num.ToString();
+			mBuyCost.Text = totalCost.ToString();
 		} else {
 			ActiveRecursively.Set(mNoBonusPlay, true);
 			ActiveRecursively.Set(mBonusPlay, false);
@@ -273,18 +273,18 @@ public class BoostPlayerManager : MonoBehaviour {
 		// Ignores repeated taps while a buy or start request is still pending.
 		if (mStartResult != null || mBuyResult != null) return;
 		
-		int num = 0;
-		num += mEDchosen ? mEDCost : 0;
-		num += mEBchosen ? mEBCost : 0;
-		num += mCSchosen ? mCSCost : 0;
-		num += mCLchosen ? mCLCost : 0;
-		num += mMTchosen ? mMTCost * Mathf.CeilToInt((1 - ((float)WebServiceParameters.Form)) * numberOfStepsInForm) : 0;
+		int totalCost = 0;
+		totalCost += mEDchosen ? mEDCost : 0;
+		totalCost += mEBchosen ? mEBCost : 0;
+		totalCost += mCSchosen ? mCSCost : 0;
+		totalCost += mCLchosen ? mCLCost : 0;
+		totalCost += mMTchosen ? mMTCost * Mathf.CeilToInt((1 - ((float)WebServiceParameters.Form)) * numberOfStepsInForm) : 0;
 
-		if (num > 0) {
+		if (totalCost > 0) {
 			//check tokens
 			// This balance check is local to the client; the server still receives expectCost for
 			// the purchase.
-			bool enough = Wallet.Credits >= num;
+			bool enough = Wallet.Credits >= totalCost;
 			if (enough) {
 				List<string> items = new List<string>(5);
 				if (mEDchosen) items.Add("f8b8c525018745ccbccc1db9598913a6");
@@ -298,7 +298,7 @@ public class BoostPlayerManager : MonoBehaviour {
 					if (mMTchosen) items.Add("9f4024e925124cb3b0e0132a1e8dd0bd");
 				}
 
-				expectCost = num;
+				expectCost = totalCost;
 				mBuyResult = WebServices.BuyItems(tmpSessionID, items, expectCost);
 				// The spinner raised here is lowered in Update on every buy outcome, whether it
 				// succeeds or fails.

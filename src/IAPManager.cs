@@ -295,7 +295,7 @@ public class IAPManager : MonoBehaviour {
                     }
                     else
                     {
-                        toAdd.amount = p.ICGWorth;
+                        toAdd.amount = p.IGCWorth;
                     }
                 }
             }
@@ -362,7 +362,7 @@ public class IAPManager : MonoBehaviour {
             string pid = dictionary != null ? (string)dictionary["productId"] : "nope";
             if (pid == p.MarketID)
             {
-                amount = p.ICGWorth;
+                amount = p.IGCWorth;
                 break;
             }
         }

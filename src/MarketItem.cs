@@ -5,7 +5,7 @@ public class MarketItem
 {
     public string MarketID { get; private set; }
     public long CostIndication { get; private set; }
-    public long ICGWorth { get; private set; }
+    public long IGCWorth { get; private set; }
     public bool Disabled { get; private set; }
 
     /// <summary>
@@ -38,10 +38,9 @@ public class MarketItem
                     Debug.Log("MarketItemParser: CostIndication did not exist");
                 }
 
-                // The server key is "IGCWorth" while the property is named ICGWorth.
                 if (parsedData.ContainsKey("IGCWorth"))
                 {
-                    this.ICGWorth = (long)parsedData["IGCWorth"];
+                    this.IGCWorth = (long)parsedData["IGCWorth"];
                 }
                 else
                 {

@@ -10,7 +10,7 @@ public class OpenGraphCentral
 {
 	private static void Act(string action, string kind, string id, string optionalParameters, Action afterPostingAction)
 	{
-		string objectURL = WebServiceParameters.FacebookDefaultLink + SocialManager.fbappid + "/" + kind + "/" + id;
+		string objectURL = WebServiceParameters.FacebookDefaultLink + SocialManager.FacebookNamespace + "/" + kind + "/" + id;
 		
 		SocialManager.OpenGraphAction(action, kind, Uri.EscapeDataString(objectURL), optionalParameters, afterPostingAction);
 	}

@@ -399,7 +399,7 @@ public class SocialManager : MonoBehaviour
 		}
 	}
 	
-	public static string fbappid {
+	public static string FacebookNamespace {
 		get { return WebServiceParameters.FacebookNamespace; }
 	}
 	
@@ -413,7 +413,7 @@ public class SocialManager : MonoBehaviour
 		
 			// The token and optionalParameters go straight into the query; optionalParameters must
 			// start with "&" to form a valid query.
-			string path = "me/" + fbappid + ":" + typeOfAction + "?" + typeOfObject + "=" + objectURL + "&access_token=" + accessToken + optionalParameters;
+			string path = "me/" + FacebookNamespace + ":" + typeOfAction + "?" + typeOfObject + "=" + objectURL + "&access_token=" + accessToken + optionalParameters;
 			
 			// When permissions are missing, the call is queued and sent after reauthorization; the
 			// follow-up then runs from the reauthorization events rather than here.
