@@ -15,7 +15,7 @@ public class ButtonShareToFacebookChallenge : ButtonShareToFacebook {
 			// Winner needs an ended division, own score within 1 of the highest, the top name
 			// matching this player, and round index 3. This is checked before the exact-equality
 			// test below, which would otherwise catch it.
-			if(round.Division!=null && round.Division.mStatus=="Ended" && System.Math.Abs(round.Division.mHighestScore - round.Division.mOwnScore )< 1 && round.Division.mHighestPlayerName==WebServiceParameters.DisplayName && currentRound == 3)
+			if(round.Division!=null && round.Division.mStatus=="Ended" && System.Math.Abs(round.Division.mHighestScore - round.Division.mOwnScore )< 1 && round.Division.mHighestPlayerName==WebServiceParameters.DisplayName && currentRound == (int)League.Final)
 			{
 				Winner();
 				return;
@@ -25,7 +25,7 @@ public class ButtonShareToFacebookChallenge : ButtonShareToFacebook {
 			// its own share id.
 			if(round.Division !=null && round.Division.mHighestScore == round.Division.mOwnScore) 
 			{
-				if(currentRound == 3) 
+				if(currentRound == (int)League.Final) 
 				{
 					TopScoreFinal();
 				}

@@ -242,11 +242,11 @@ public class ChallengeTemplate : MonoBehaviour
 			string leagueName = NeoLanguageManager.Get("SELECT_CHALLENGE_QUARTER_FINAL_LEAGUE");
 			// League 1 keeps the quarter-final label, 2 is semi-final and 3 is final. League 0
 			// never reaches the toast because of the league > 0 check.
-			if(league == 2)
+			if(league == (int)League.SemiFinal)
 			{
 				leagueName = NeoLanguageManager.Get("SELECT_CHALLENGE_SEMI_FINAL_LEAGUE");
 			}
-			else if(league == 3)
+			else if(league == (int)League.Final)
 			{
 				leagueName = NeoLanguageManager.Get("SELECT_CHALLENGE_FINAL_LEAGUE");
 			}
@@ -531,7 +531,7 @@ public class ChallengeTemplate : MonoBehaviour
 		if(div != null && div.mStatus == "Ended" 
 		&& Math.Abs(div.mHighestScore - div.mOwnScore) < 1.0
 		&& div.mHighestPlayerName == WebServiceParameters.DisplayName
-		&& league == 3)
+		&& league == (int)League.Final)
 		{
 			mYouWinMessageObject.SetActive(true);
 			mShareButton.SetActive(true);

@@ -46,7 +46,7 @@ public class WebRequester : MonoBehaviour
         WebResult result = new WebResult();
         // Any negative timeout means the default of 20 seconds. The result is returned at once and
         // filled in later by the coroutine.
-        StartCoroutine(this.PerformRequest(WebServiceParameters.URL + request, postData, result, (timeOut < 0 ? 20f : timeOut)));
+        StartCoroutine(this.PerformRequest(WebServiceParameters.URL + request, postData, result, (timeOut < 0 ? WebServiceParameters.TimeOut : timeOut)));
         return result;
     }
 
