@@ -31,7 +31,7 @@ public class TimingFeedback : MonoBehaviour {
 	public static bool CheckTiming(float time){
 		if(Instance == null)
 			return true; //if it doesn't exist, send back positive to the checker
-		// With a window of 0.075 and PerfectTime 2, any time under 1.925 fails.
+		// With a window of 0.075 and PerfectTime 0.6, any time under 0.525 fails.
 		if(time < ArrowHandler.PerfectTime - Instance.mTimeWindow) //if the time is off, let the checker know
 			return false;
 		Instance.mScaleTimer = 0; //otherwise start the time
